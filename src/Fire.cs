@@ -1,0 +1,60 @@
+using UnityEngine;
+
+public class Fire : MonoBehaviour
+{
+  public GameObject building;
+ 
+  private void Start()
+  {
+    Init();
+  }
+
+  private void Init()
+  {
+    if (building == null)
+    {
+      building = transform.parent.gameObject;
+    }
+
+    WayPoint wayPoint = PathManager.GetInstance().FindGameObjectWayPoint(building);
+
+    wayPoint.AttachGameObject(gameObject);
+
+    if (building.GetComponent<Building>() != null)
+    {
+      building.GetComponent<Building>().available = false;
+      building.GetComponent<PermanentResourceEmitter>().enabled = false;
+    }
+
+    if (building.transform.FindChild("upgrade") != null)
+    {
+      building.transform.FindChild("upgrade").renderer.enabled = false;
+    }
+
+    building.collider.enabled = false;
+  }
+
+  private void Update()
+  {
+    transform.position = new Vector3(transform.position.x, transform.position.y, building.transform.position.z - 10);
+  }
+
+  private void OnDestroy()
+  {
+    if (building != null)
+    {
+      if (building.GetComponent<Building>() != null)
+      {
+        building.GetComponent<Building>().available = true;
+        building.GetComponent<PermanentResourceEmitter>().enabled = true;
+      }
+
+      if (building.transform.FindChild("upgrade") != null)
+      {
+        building.transform.FindChild("upgrade").renderer.enabled = true;
+      }
+
+      building.collider.enabled = true;
+    }
+  }
+}

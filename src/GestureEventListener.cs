@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GestureEventListener : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

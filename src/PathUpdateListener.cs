@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class PathUpdateListener : MonoBehaviour
+{
+	private bool added = false;
+	void Update()
+	{
+		if (!added)
+		{
+			Add();
+		}
+	}
+
+	void Add()
+	{
+		if (PathManager.GetInstance() != null)
+		{
+			PathManager.GetInstance().listeners.Add(this);
+			added = true;
+		}
+	}
+
+	void OnDisable()
+	{
+		PathManager.GetInstance().listeners.Remove(this);
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Storage : MonoBehaviour {
+	
+	void Start() {
+		
+		
+	}
+	
+	void Update() {
+		
+		
+	}
+}
