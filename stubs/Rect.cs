@@ -1,0 +1,7 @@
+// Stand-in for Unity's Rect (engine API), written for this project's scripts.
+namespace UnityEngine {
+	public struct Rect {
+		public float x, y, width, height;
+		public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
+	}
+}
