@@ -345,7 +345,7 @@ public class AIBehaviour : MonoBehaviour
         brain.AddSubgoal(g);
     }
 
-    public void AddSubGoals(Goal[] goals)
+    public void AddSubGoals(params Goal[] goals)
     {
         brain.AddSubgoals(goals);
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Goal_Enemy : GoalComposite<Bot> {
+public class Goal_Enemy : GoalComposite<AIBehaviour> {
 	public WayPoint wp;
 	public Goal_Enemy(GameObject owner, WayPoint enemyWayPoint) : base(owner) {
 		wp = enemyWayPoint;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Goal_FollowFromTo : GoalComposite<Bot> {
+public class Goal_FollowFromTo : GoalComposite<AIBehaviour> {
 	private GameObject From, To;
 	public Goal_FollowFromTo(GameObject owner, GameObject From, GameObject To) : base(owner) {
 		this.From = From;

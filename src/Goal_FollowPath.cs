@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Отправить юнита ВТОРОГО типа на указанную точку
 /// </summary>
-public class Goal_FollowPath : GoalComposite<Bot> {
+public class Goal_FollowPath : GoalComposite<AIBehaviour> {
 	private PathCollection _path;
 	private int _idx;
 	private WayPoint _wayPoint;

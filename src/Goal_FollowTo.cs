@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Куда-то идти
 /// </summary>
-public class Goal_FollowTo : GoalComposite<Bot> {
+public class Goal_FollowTo : GoalComposite<AIBehaviour> {
 	private GameObject ToGameObject;
 	private WayPoint ToWayPoint;
 	public Goal_FollowTo(GameObject owner, GameObject To) : base(owner) {

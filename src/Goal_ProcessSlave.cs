@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Goal_ProcessSlave : GoalComposite<Bot> {
+public class Goal_ProcessSlave : GoalComposite<AIBehaviour> {
 	private GameObject masterObject;
 	private Task task;
 	private bool isFirst;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class Goal_Progress : GoalComposite<Bot> {
+public class Goal_Progress : GoalComposite<AIBehaviour> {
 	private GameObject masterObject;
 	private float time, maxTime;
 	private GameObject progressBar;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Процесс квеста
 /// </summary>
-public class Goal_ProgressQuest : GoalComposite<Bot> {
+public class Goal_ProgressQuest : GoalComposite<AIBehaviour> {
 	private GameObject masterObject;
 	private tk2dAnimatedSprite sprite;
 	

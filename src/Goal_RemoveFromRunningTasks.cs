@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Goal_RemoveFromRunningTasks : GoalComposite<Bot> {
+public class Goal_RemoveFromRunningTasks : GoalComposite<AIBehaviour> {
 	private GameObject masterObject;
 	private bool isFirst;
 	

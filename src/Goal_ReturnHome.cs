@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Вернуться домой
 /// </summary>
-public class Goal_ReturnHome : GoalComposite<Bot> {
+public class Goal_ReturnHome : GoalComposite<AIBehaviour> {
 	private bool forceHome = false;
 	public bool RETURN_RESOURCE_BACK = true;
 	public Goal_ReturnHome(GameObject owner) : base(owner) {

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Главная задача для второго типа
 /// </summary>
-public class Goal_Slave : GoalComposite<Bot> {
+public class Goal_Slave : GoalComposite<AIBehaviour> {
 	protected GameObject masterObject;
 	protected Task task;
 	

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// сесть на собственнное место
 /// </summary>
-public class Goal_TakePlace : GoalComposite<Bot> {
+public class Goal_TakePlace : GoalComposite<AIBehaviour> {
 	private PlaceController placeObject;
 	public Goal_TakePlace(GameObject owner, GameObject go) : base(owner) {
 		placeObject = go.GetComponent<PlaceController>();

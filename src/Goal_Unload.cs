@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Выгрузка брата из прицепа
 /// </summary>
-public class Goal_Unload : GoalComposite<Bot> {
+public class Goal_Unload : GoalComposite<AIBehaviour> {
 	public Goal_Unload(GameObject owner) : base(owner) {
 	}
 	

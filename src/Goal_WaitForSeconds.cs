@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Просто ждать в течении некоторого количество секунд
 /// </summary>
-public class Goal_WaitForSeconds : GoalComposite<Bot> {
+public class Goal_WaitForSeconds : GoalComposite<AIBehaviour> {
 	
 	protected float time;
 	

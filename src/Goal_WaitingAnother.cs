@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Ожидание других юнитов, которые участвует в выполнении таска
 /// </summary>
-public class Goal_WaitingAnother : GoalComposite<Bot> {
+public class Goal_WaitingAnother : GoalComposite<AIBehaviour> {
     private MasterObject mo;
 	
 	public Goal_WaitingAnother(GameObject owner, GameObject masterObject) : base(owner) {

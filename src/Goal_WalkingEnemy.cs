@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Goal_WalkingEnemy : GoalComposite<Bot> {
+public class Goal_WalkingEnemy : GoalComposite<AIBehaviour> {
 	public WayPoint wpStart;
 	public WayPoint wpEnd;
 	public PathCollection path;

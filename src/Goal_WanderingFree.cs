@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Свободное блуждение
 /// </summary>
-public class Goal_WanderingFree : GoalComposite<Bot> {
+public class Goal_WanderingFree : GoalComposite<AIBehaviour> {
 	
 	public Goal_WanderingFree(GameObject owner) : base(owner) {
 	}

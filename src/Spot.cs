@@ -97,7 +97,7 @@ public class Spot : MonoBehaviour {
 		if(builded != null) {
 			
 			if(builded.GetComponent<UnitContainer>() != null)
-			if(bunit.GetComponent<AIBehaviour>().Type == AIBehaviour.Types.WORKER) {
+			if(bunit.GetComponent<AIBehaviour>().Type == ResourceManager.Types.WORKER) {
 			if(ResourceManager.GetInstance().GetCount(ResourceManager.Types.WORKER) > 1) {
 				builded.GetComponent<UnitContainer>().autoUnit = bunit;
 				bunit.GetComponent<AIBehaviour>().State = AIBehaviour.States.STATE_BUSY;

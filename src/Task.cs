@@ -13,6 +13,7 @@ public class Task
     public GameObject taskMarker;
 	public string targetData = null;
 	public int type = 0;
+	public const int SLAVE = 1, FREE = 2;
 	public Dictionary<ResourceManager.Types, int> targetResources;
 
 	public Task(GameObject target)

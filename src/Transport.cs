@@ -16,7 +16,7 @@ public class Transport : MonoBehaviour
 
 	public void OnCastEnable(CastManager.CastType castType)
 	{
-		if (castType == CastManager.CastType.Speed)
+		if (castType == CastManager.CastType.CAST_WORKER_SPEED)
 		{
 			StartSuperSpeed();
 		}
@@ -24,7 +24,7 @@ public class Transport : MonoBehaviour
 
 	public void OnCastDisable(CastManager.CastType castType)
 	{
-		if (castType == CastManager.CastType.Speed)
+		if (castType == CastManager.CastType.CAST_WORKER_SPEED)
 		{
 			StopSuperSpeed();
 		}

@@ -146,7 +146,7 @@ public class UnitContainer : MonoBehaviour {
 		
 		if(task.type == 0) return;
 		
-		if(task.needUnit == null || task.needUnit.GetComponent<AIBehaviour>().Type == AIBehaviour.Types.WORKER) {
+		if(task.needUnit == null || task.needUnit.GetComponent<AIBehaviour>().Type == ResourceManager.Types.WORKER) {
 		
 				Debug.Log("Cancelled!");
 				
@@ -167,7 +167,7 @@ public class UnitContainer : MonoBehaviour {
 		if(task.type == 0) return;
 		
 		GameObject unit = task.targetUnit;
-		if(unit.GetComponent<AIBehaviour>().Type == AIBehaviour.Types.WORKER) {
+		if(unit.GetComponent<AIBehaviour>().Type == ResourceManager.Types.WORKER) {
 			
 		// set new data
 		
