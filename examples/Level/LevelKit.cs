@@ -213,14 +213,24 @@ public static class LevelKit {
 
 	// A clickable resource: a job on it costs `uses` and yields `gives`.
 	public static Resource Pile(string name, Vector3 position, float workTime, object[] uses, object[] gives) {
+		return Pile(name, position, workTime, res => {
+			for (int i = 0; i < uses.Length; i += 2) res.resourceUses[(ResourceManager.Types)uses[i]] = (int)uses[i + 1];
+			for (int i = 0; i < gives.Length; i += 2) res.resourceGive[(ResourceManager.Types)gives[i]] = (int)gives[i + 1];
+		});
+	}
+
+	// The same, with costs and yields read from a section of an ini file (Resource.DataFile).
+	public static Resource Pile(string name, Vector3 position, float workTime, TextAsset dataFile, string section) {
+		return Pile(name, position, workTime, res => { res.DataFile = dataFile; res.section = section; });
+	}
+
+	static Resource Pile(string name, Vector3 position, float workTime, Action<Resource> init) {
 		return Object(name, position, GameObject.Find("Game").transform, go => {
 			Sprite<tk2dSprite>(go, "blank");
 			go.AddComponent<BoxCollider>();
 			go.AddComponent<Hint>().DefaultType = Hint.HintType.TYPE_RESOURCE;
 			go.AddComponent<MasterObject>().workTime = workTime;
-			Resource res = go.AddComponent<Resource>();
-			for (int i = 0; i < uses.Length; i += 2) res.resourceUses[(ResourceManager.Types)uses[i]] = (int)uses[i + 1];
-			for (int i = 0; i < gives.Length; i += 2) res.resourceGive[(ResourceManager.Types)gives[i]] = (int)gives[i + 1];
+			init(go.AddComponent<Resource>());
 		}).GetComponent<Resource>();
 	}
 
