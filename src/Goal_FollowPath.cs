@@ -55,6 +55,7 @@ public class Goal_FollowPath : GoalComposite<AIBehaviour> {
 					GameObject.Destroy(Bot.attachedTransport);
 					Owner.renderer.enabled = true;
 					Owner.SendMessage("OnVisible");
+					AddSubgoal(new Goal_SeekToPosition(Owner, _wayPoint.GetPosition()));
 				}else if(from.transport){
 					if(Bot.attachedTransport == null)  {
 						Bot.attachedTransport = GameObject.Instantiate(Resources.Load("Transport/boat") as GameObject, Bot.transform.position, Quaternion.identity) as GameObject;

@@ -36,7 +36,7 @@ public class Goal_Wandering : GoalComposite<AIBehaviour> {
 	public override GoalStatus Process() {
 		ActivateIfInactive();
 		GoalStatus subStatus = ProcessSubgoals();
-		if(subStatus == GoalStatus.completed) {
+		if(Status != GoalStatus.failed && subStatus == GoalStatus.completed) {
 			if(_idx<_path.GetLength() - 1) {
 				_idx ++;
 				_wayPoint.DetachGameObject(Owner);
