@@ -55,6 +55,10 @@ public class MasterObject : MonoBehaviour {
 	}
 	
 	void OnPointerDown() {
+		// a click on the work under way speeds it up (Goal_Progress)
+		foreach(GameObject unit in GetUnitPool()) {
+			unit.GetComponent<AIBehaviour>().BroadcastGoalMessage(iTween.Hash("click_to_speed", true));
+		}
 		if(locked) return;
 		if(TaskManager.GetInstance().AddTask(gameObject) && autoLock) {
 			locked = true;
