@@ -245,6 +245,10 @@ public class DialogPlayer : MonoBehaviour
           LoadNextStep();
         }
       }
+      else
+      {
+        LoadNextStep();
+      }
     }
   }
 
