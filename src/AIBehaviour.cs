@@ -205,7 +205,7 @@ public class AIBehaviour : MonoBehaviour
                 {
                     AddSubGoals(new Goal[] 
                     {
-                        new Goal_Idle(gameObject)
+                        new Goal_WanderingFree(gameObject)
                     });
                 } else
                 {
