@@ -102,6 +102,7 @@ public class CastSuperSpeed : MonoBehaviour
 	void StartCast()
 	{
 		castProgress = true;
+		CastManager.GetInstance().EnableCast(CastManager.CastType.CAST_WORKER_SPEED);
 
 		AIBehaviour[] aiObjects = FindSceneObjectsOfType(typeof(AIBehaviour)) as AIBehaviour[];
 		foreach (AIBehaviour item in aiObjects)
@@ -113,6 +114,7 @@ public class CastSuperSpeed : MonoBehaviour
 	void StopCast()
 	{
 		castProgress = false;
+		CastManager.GetInstance().DisableCast(CastManager.CastType.CAST_WORKER_SPEED);
 
 		AIBehaviour[] aiObjects = FindSceneObjectsOfType(typeof(AIBehaviour)) as AIBehaviour[];
 		foreach (AIBehaviour item in aiObjects)

@@ -281,6 +281,13 @@ public class DataStorage : MonoBehaviour
 		{
 			string path = Path.Combine(GetStorageFolder(), idx + ".dat");
 			File.Delete(path);
+			// The later profiles' files move down with their places in the list.
+			for (int i = idx + 1; i < GetInstance().GetProfileList().Count; i++)
+			{
+				string next = Path.Combine(GetStorageFolder(), i + ".dat");
+				if (File.Exists(next))
+					File.Move(next, Path.Combine(GetStorageFolder(), (i - 1) + ".dat"));
+			}
 		}
 	}
 

@@ -42,8 +42,10 @@ public class HintTotemResource : MonoBehaviour {
 	}
 
     void OnCastEnable( CastManager.CastType castType ) {
+        if (castType == CastManager.CastType.CAST_RESOURCE_INCREASE) castEnabled = true;
     }
 
     void OnCastDisable( CastManager.CastType castType ) {
+        if (castType == CastManager.CastType.CAST_RESOURCE_INCREASE) castEnabled = false;
     }
 }
