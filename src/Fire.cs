@@ -23,7 +23,8 @@ public class Fire : MonoBehaviour
     if (building.GetComponent<Building>() != null)
     {
       building.GetComponent<Building>().available = false;
-      building.GetComponent<PermanentResourceEmitter>().enabled = false;
+      if (building.GetComponent<PermanentResourceEmitter>() != null)
+        building.GetComponent<PermanentResourceEmitter>().enabled = false;
     }
 
     if (building.transform.FindChild("upgrade") != null)
@@ -46,7 +47,8 @@ public class Fire : MonoBehaviour
       if (building.GetComponent<Building>() != null)
       {
         building.GetComponent<Building>().available = true;
-        building.GetComponent<PermanentResourceEmitter>().enabled = true;
+        if (building.GetComponent<PermanentResourceEmitter>() != null)
+          building.GetComponent<PermanentResourceEmitter>().enabled = true;
       }
 
       if (building.transform.FindChild("upgrade") != null)

@@ -65,7 +65,7 @@ public class MasterObject : MonoBehaviour {
 		List<Goal> goals = new List<Goal>();
 		if(switchMode) {
 			goals.Add(new Goal_ProgressQuest(unit, gameObject));
-		} else {
+		} else if(task.type == 0) {
 			goals.Add(new Goal_Progress(unit, gameObject, workTime));
 		}
 		Resource res = GetComponent<Resource>();

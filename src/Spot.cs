@@ -10,7 +10,7 @@ public class Spot : MonoBehaviour {
 	
 	private WayPoint wp;
 	
-	public List<GameObject> unitPool;
+	public List<GameObject> unitPool = new List<GameObject>();
 	
 	public Vector3 position;
 	public Vector3 alternatePosition;

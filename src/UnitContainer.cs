@@ -156,7 +156,7 @@ public class UnitContainer : MonoBehaviour {
 			
 				slot.state = ClipSlot.STATE.available;
 			
-				ResourceManager.GetInstance().RemoveResource(ResourceManager.Types.WORKER, 1); // remove spare worker
+				ResourceManager.GetInstance().AddResource(ResourceManager.Types.WORKER, 1); // the worker taken by the slot comes back
 			
 		}
 		
