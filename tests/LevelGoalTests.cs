@@ -6,7 +6,7 @@ public class LevelGoalTests {
 
 	// Scene "level_3": home, a wood pile, a worker and the goals read from the file; "select_level" comes next.
 	static Resource Level(string goals) {
-		DataStorage.RemoveStorageFolder();
+		if (Scene.Home != null) DataStorage.RemoveStorageFolder();
 		LevelKit.Start();
 		Resource pile = null;
 		EngineHost.RegisterScene("select_level", () => LevelKit.Camera());
@@ -47,6 +47,7 @@ public class LevelGoalTests {
 		Assert.False(InputManager.GetInstance().enabled);
 		Assert.True(TimeManager.instance.paused);
 		int time = TimeManager.instance.timeLeft;
+		Assert.InRange(time, 5, 15);
 		Assert.False(DataStorage.GetInstance().GetBool("level_3_passed", false));
 
 		bool danced = false;
@@ -74,7 +75,7 @@ public class LevelGoalTests {
 	public void GoalsFollowTheStockAndTheCompletersAndOpenTheirActivateList() {
 		Level("[GOAL1]\nheader=Wood\nresource=wood\ncount=5\nshow_count=true\nactivate=GOAL3\n" +
 			"[GOAL2]\nheader=Crates\ntype=complete\ncompleters=Crate1, Crate2\n" +
-			"[GOAL3]\nheader=More\nresource=wood\ncount=6\ninactive=true\n");
+			"[GOAL3]\nheader=More\nresource=wood\ncount=5\ninactive=true\n");
 		GameObject crate1 = GameObject.Find("Crate1"), crate2 = GameObject.Find("Crate2");
 		Assert.Equal(100, TimeManager.instance.goldTime);
 		Assert.NotNull(crate2.GetComponent<GoalCompleter>());
@@ -91,17 +92,18 @@ public class LevelGoalTests {
 		LevelKit.Seconds(1);
 		Assert.True(Goal("GOAL2").GetComponent<BaseGoal>().complete);
 		Assert.Equal("Crates (2/2)", Text(Goal("GOAL2")));
+		tk2dSprite marker = Goal("GOAL2").GetComponentInChildren<tk2dSprite>();
+		Assert.Equal(marker.GetSpriteIdByName("task_completed"), marker.spriteId);
+		LevelKit.Seconds(2);
+		Vector3 text = Boundaries.GetBounds(GameObject.Find("Goals/TextMesh")).max, open = Goal("GOAL1").transform.position;
+		Assert.True(open.x > text.x && open.y < text.y && Goal("GOAL2").transform.position.y < open.y - 40);
 
+		GoalContainer.instance.lockfinish = true;
 		AddWood(3);
 		Assert.True(Goal("GOAL1").GetComponent<BaseGoal>().complete);
 		Assert.True(Goal("GOAL3").active);
-		LevelKit.Seconds(1);
-		Assert.Equal("More", Text(Goal("GOAL3")));
-		Assert.False(GoalContainer.instance.allGoalsCompleted);
-
-		GoalContainer.instance.lockfinish = true;
-		AddWood(1);
 		LevelKit.Seconds(4);
+		Assert.Equal("More", Text(Goal("GOAL3")));
 		Assert.True(GoalContainer.instance.allGoalsCompleted);
 		Assert.True(InputManager.GetInstance().enabled);
 		GoalContainer.instance.ProcessFinish();

@@ -112,7 +112,8 @@ public static class LevelKit {
 
 	static void GoalPrefab<T>(string path) where T : BaseGoal {
 		tk2dTextMesh goal = Text(path.Substring(path.IndexOf('/') + 1), null);
-		goal.gameObject.AddComponent<T>();
+		T g = goal.gameObject.AddComponent<T>();
+		g.Links = g.Activate = new GameObject[0]; // empty, as the editor saves a prefab's arrays
 		EngineHost.RegisterPrefab(path, goal.gameObject);
 	}
 
@@ -170,12 +171,14 @@ public static class LevelKit {
 		paths.gameObject.active = true;
 	}
 
-	// "Goals" with its text, container, loader and timer.
+	// "Goals" with its text at the top left, container, loader and timer. The container lays the goals
+	// out from the text's world bounds in its own space, so it stays at the origin.
 
 	public static GameObject Goals(TextAsset goalFile) {
-		return Object("Goals", new Vector3(-500, 360, -10), null, go => {
+		return Object("Goals", new Vector3(0, 0, -10), null, go => {
 			GameObject text = new GameObject("TextMesh");
 			text.transform.parent = go.transform;
+			text.transform.localPosition = new Vector3(-500, 360, 0);
 			text.AddComponent<tk2dTextMesh>().text = "Goals:";
 			GameObject timer = new GameObject("Timer");
 			timer.transform.parent = go.transform;
