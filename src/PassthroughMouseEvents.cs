@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Hands the mouse events this object gets on to target, e.g. a CheckBox label passes clicks to
-// its box. The game's own click always goes on; Unity's OnMouse* events only with passNativeEvents.
+// its box. The game's own click always goes on; Unity's OnMouseDown only with passNativeEvents.
 public class PassthroughMouseEvents : MonoBehaviour {
 	public GameObject target;
 	public bool passNativeEvents;
@@ -14,7 +14,4 @@ public class PassthroughMouseEvents : MonoBehaviour {
 
 	void OnMouseDownEx() { Pass("OnMouseDownEx", false); }
 	void OnMouseDown() { Pass("OnMouseDown", true); }
-	void OnMouseUp() { Pass("OnMouseUp", true); }
-	void OnMouseEnter() { Pass("OnMouseEnter", true); }
-	void OnMouseExit() { Pass("OnMouseExit", true); }
 }

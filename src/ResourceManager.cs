@@ -21,7 +21,7 @@ public class ResourceManager : MonoBehaviour
 	{
 		if (instance != null && instance != this)
 		{
-			Destroy(gameObject);
+			Destroy(this);
 			return;
 		}
 		instance = this;
