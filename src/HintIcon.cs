@@ -9,6 +9,7 @@ public class HintIcon : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         textMesh = GetComponentInChildren<tk2dTextMesh>();
+        gameObject.AddComponent<ResourceUpdateListener>();
 
         OnResourceUpdate();
 	}
