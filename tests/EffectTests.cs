@@ -136,4 +136,48 @@ public class EffectTests {
 		Assert.Equal(Color.blue, right.mesh.colors[0]);
 		Assert.Equal(new string[] { "m2" }, Shaders(right));
 	}
+
+	[Fact]
+	public void SmallEffectsKeepTheirRules() {
+		Scene.New();
+		EngineHost.RegisterPrefab("Effects/SnowFlake", LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("SnowFlake"), "blank").gameObject);
+		EngineHost.RegisterPrefab("Effects/TrailSprite", LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("TrailSprite"), "blank").gameObject);
+		Snow snow = LevelKit.Object("Snow", Vector3.zero, null, go => go.AddComponent<Snow>().flakesCount = 2).GetComponent<Snow>();
+		Night night = LevelKit.Object("Night", Vector3.zero, null, go => go.AddComponent<Night>().shader = Shader.Find("Night")).GetComponent<Night>();
+		GameObject timed = LevelKit.Object("Timed", Vector3.zero, null, go => { go.AddComponent<ParticleSystem>().duration = 0.5f; go.AddComponent<DestroyTime>(); });
+		tk2dSprite unit = LevelKit.Sprite<tk2dSprite>(new GameObject("Unit"), "worker_icon");
+		GameObject trail = LevelKit.Object("Trail", Vector3.zero, null, go => go.AddComponent<tk2dTrailParent>().targetSprite = unit);
+		GameObject house = LevelKit.Object("House", new Vector3(50, 60, 0), null, go => LevelKit.Sprite<tk2dSprite>(go, "blank"));
+		EngineHost.Step();
+		// A flake past the right and the bottom edge comes back at the left and the top.
+		Transform flake = snow.transform.GetChild(0);
+		flake.position = new Vector3(641, -401, -2000);
+		EngineHost.Step();
+		Assert.Equal(new Vector3(-640, 400), new Vector3(flake.position.x, flake.position.y));
+		GameUIAnimations.GetInstance().BuildingShake(house);
+		for (int i = 0; i < 20; i++) {
+			unit.transform.position += Vector3.right * 10;
+			EngineHost.Step();
+		}
+		Assert.Equal(new Vector3(50, 60, 0), house.transform.position);
+		Assert.True(timed != null);
+		// The trail keeps 8 copies of the sprite behind it, the older ones fainter; it empties when the sprite is hidden.
+		Assert.Equal(8, trail.transform.childCount);
+		Transform last = trail.transform.GetChild(7);
+		Assert.Equal(unit.transform.position + Vector3.forward, last.position);
+		Assert.Equal(unit.spriteId, last.GetComponent<tk2dSprite>().spriteId);
+		Assert.Equal(1f / 8 / 3, trail.transform.GetChild(0).GetComponent<tk2dSprite>().colorAlpha, 4);
+		Assert.Equal(8f / 8 / 3, last.GetComponent<tk2dSprite>().colorAlpha, 4);
+		unit.gameObject.active = false;
+		LevelKit.Seconds(0.4f);
+		Assert.Equal(0, trail.transform.childCount);
+		Assert.True(timed == null);
+		Assert.True(night.isEnabled);
+		LevelKit.Seconds(2.3f);
+		Assert.False(night.isEnabled);
+		Object.Destroy(unit.gameObject);
+		EngineHost.Step(2);
+		Assert.True(trail == null);
+		Assert.Empty(EngineHost.Errors);
+	}
 }

@@ -142,4 +142,33 @@ public class HintTests {
 		popup = Popup();
 		Assert.True(popup.transform.position.x + popup.meshWidth / 2 <= 512);
 	}
+
+	// A flag shows its target's trade icons and hands it the pointer; with the resource cast on, yields and the totem turn blue.
+	[Fact]
+	public void MerchantFlagAndResourceCast() {
+		Resource pile = Pile();
+		tk2dSpriteCollectionData art = LevelKit.Sprites;
+		System.Array.Resize(ref art.spriteDefinitions, art.spriteDefinitions.Length + 1);
+		art.spriteDefinitions[art.spriteDefinitions.Length - 1] = new tk2dSpriteDefinition { name = "wood", boundsData = new Vector3[] { Vector3.zero, new Vector3(8, 8, 0) } };
+		CastManager.GetInstance().EnableCast(CastManager.CastType.CAST_RESOURCE_INCREASE);
+		GameObject flag = LevelKit.Object("Flag", new Vector3(-200, 0, 0), null, go => {
+			LevelKit.Sprite<tk2dSprite>(go, "blank");
+			go.AddComponent<BoxCollider>();
+			for (int i = 0; i < 2; i++) LevelKit.Sprite<tk2dSprite>(new GameObject("icon"), "blank").transform.parent = go.transform;
+			go.AddComponent<MerchantFlag>().target = pile.gameObject;
+		});
+		tk2dTextMesh totem = LevelKit.Object("Totem", new Vector3(0, -300, 0), null, go => go.AddComponent<tk2dTextMesh>().gameObject.AddComponent<HintTotemResource>()).GetComponent<tk2dTextMesh>();
+		LevelKit.Seconds(0.1f);
+		Assert.Equal(Color.blue, totem.color);
+		Assert.Equal(LevelKit.Sprites.GetSpriteIdByName("blank"), flag.GetComponent<tk2dSprite>().spriteId);
+		foreach (Transform icon in flag.transform) Assert.Equal(art.spriteDefinitions.Length - 1, icon.GetComponent<tk2dSprite>().spriteId);
+
+		EngineHost.SetMouse(LevelKit.ScreenPoint(flag));
+		LevelKit.Seconds(0.3f);
+		PopupHint popup = Popup();
+		Assert.Equal(pile.transform.position.x, popup.transform.position.x);
+		tk2dTextMesh[] texts = popup.GetComponentsInChildren<tk2dTextMesh>();
+		Assert.Equal(new Color(0, 0, 1, 1), texts[texts.Length - 1].color);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
