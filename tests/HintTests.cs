@@ -79,6 +79,14 @@ public class HintTests {
 		EngineHost.Step();
 		Assert.True(TaskManager.GetInstance().HaveTaskOnTarget(pile.gameObject));
 		Assert.Null(Popup());
+		// The reserved wood rises from the pile as an icon with its count (units are left out), then goes.
+		GameObject icon = GameObject.Find("ResourceIcon(Clone)");
+		Assert.Equal("2", icon.GetComponentInChildren<tk2dTextMesh>().text);
+		Assert.Equal(LevelKit.Sprites.GetSpriteIdByName("wood_icon"), icon.GetComponent<tk2dSprite>().spriteId);
+		LevelKit.Seconds(0.6f);
+		Assert.True(icon.transform.position.y > Boundaries.GetBounds(pile.gameObject).max.y + 20);
+		LevelKit.Seconds(1f);
+		Assert.True(icon == null && GameObject.Find("ResourceIcon(Clone)") == null);
 		Assert.Empty(EngineHost.Errors);
 	}
 
