@@ -15,5 +15,6 @@ public class OctopusLevel_5 : MonoBehaviour {
     void OnAnimationComplete(tk2dAnimatedSprite sprite, int spriteId)
     {
         PathManager.GetInstance().FindGameObjectWayPoint(gameObject).DetachGameObject(gameObject);
+        PathManager.GetInstance().UpdateEvent();
     }
 }

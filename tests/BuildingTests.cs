@@ -262,11 +262,16 @@ public class BuildingTests {
 			go.AddComponent<OctopusLevel_5>();
 		});
 		WayPoint wp = LevelKit.WayPoint(paths, "wp_o", new Vector3(0, 50, 0), new WayPoint[] { home }, o);
+		LevelKit.WayPoint(paths, "wp_far", new Vector3(300, 50, 0), new WayPoint[] { wp });
 		LevelKit.OpenPaths(paths);
+		LevelKit.Unit("CutOff", new Vector3(300, 60, 0), W);
+		LevelKit.Seconds(0.5f);
+		Assert.Equal(0, Scene.Count(W));
 		o.SendMessage("OnTaskComplete");
 		Assert.True(wp.HasGameObject(o));
 		LevelKit.Seconds(1);
 		Assert.False(wp.HasGameObject(o));
+		Assert.Equal(1, Scene.Count(W)); // the worker cut off behind the octopus starts once the bridge is open
 		Assert.Empty(EngineHost.Errors);
 	}
 }
