@@ -1,7 +1,7 @@
 /*
  * The clickable target of a job. A left click (OnPointerDown) queues it with TaskManager unless it
- * is locked; autoLock locks it once queued. The units sent there gather in its pool (the first one
- * leads: progress bar, load, completion messages) and run the goals GetGoals hands out. A
+ * is locked; autoLock locks it once queued. The units sent there gather in its pool (the first of
+ * each job leads: progress bar, load, completion messages) and run the goals GetGoals hands out. A
  * restoreable object is locked after each completed job and comes back after restoreTime with
  * OnActionReady.
  */
@@ -105,13 +105,14 @@ public class MasterObject : MonoBehaviour {
 		return units;
 	}
 	
-	// the first unit of the pool leads; a unit outside the pool (slot jobs) leads its own job
+	// the first unit of each job's group in the pool leads; a unit outside the pool (slot jobs) leads its own job
 	public bool IsFirstUnit(GameObject unit) {
-		return GetUnitPool().IndexOf(unit) <= 0;
+		int index = GetUnitPool().IndexOf(unit);
+		return index < 0 || index % needUnitCount == 0;
 	}
 	
 	void OnTaskComplete(Task task) {
-		if(task.type == 0) units.Clear();
+		if(task.type == 0) foreach(GameObject unit in task.targetUnits) units.Remove(unit);
 	}
 	
 	void OnActionComplete() {

@@ -193,7 +193,7 @@ public class TaskJobTests {
 		Assert.Empty(EngineHost.Errors);
 	}
 
-	// No workers: the tasks stay queued.
+	// No workers: the tasks stay queued until two come.
 	[Fact]
 	public void MultiTaskTakesASecondTaskALockedTargetNoneAndAQueuedTaskCancels() {
 		PathManager paths;
@@ -224,6 +224,13 @@ public class TaskJobTests {
 		Assert.False(Queued(plain));
 		Assert.Null(plain.GetComponentInChildren<TaskMarker>());
 		Assert.Equal(2, Scene.Count(ResourceManager.Types.WOOD));
+
+		// Two workers: the second arrives while the first works, and each job leads and pays itself.
+		Worker(-250, -150);
+		Worker(-250, -150);
+		LevelKit.Seconds(15);
+		Assert.Equal(8, Scene.Count(ResourceManager.Types.WOOD));
+		Assert.Empty(multi.GetComponent<MasterObject>().GetUnitPool());
 		Assert.Empty(EngineHost.Errors);
 	}
 
