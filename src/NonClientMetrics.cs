@@ -20,17 +20,13 @@ public struct NonClientMetrics {
 	[DllImport("user32.dll", EntryPoint = "SystemParametersInfoW", SetLastError = true)]
 	static extern bool SystemParametersInfo(uint uiAction, int uiParam, ref NonClientMetrics pvParam, int fWinIni);
 
-	// The current metrics; all sizes 0 where there is no Windows to ask.
+	// The current metrics; all sizes 0 where Windows can't give them.
 	public static NonClientMetrics GetMetrics() {
 		NonClientMetrics m = new NonClientMetrics();
 		m.rest = new byte[476];
 		m.cbSize = Marshal.SizeOf(typeof(NonClientMetrics));
-		try {
-			if (!SystemParametersInfo(SPI_GETNONCLIENTMETRICS, m.cbSize, ref m, 0)) {
-				m.iBorderWidth = m.iScrollWidth = m.iScrollHeight = m.iCaptionWidth = m.iCaptionHeight = 0;
-			}
-		} catch (DllNotFoundException) {
-		} catch (EntryPointNotFoundException) {
+		if (!SystemParametersInfo(SPI_GETNONCLIENTMETRICS, m.cbSize, ref m, 0)) {
+			m.iBorderWidth = m.iScrollWidth = m.iScrollHeight = m.iCaptionWidth = m.iCaptionHeight = 0;
 		}
 		return m;
 	}

@@ -19,7 +19,7 @@ namespace UnityEngine {
 		// ---- message methods, found by name on the script's own classes (any visibility), cached per type
 
 		sealed class Messages {
-			internal MethodInfo awake, start, update, fixedUpdate, lateUpdate, onEnable, onDisable, onDestroy, onGUI;
+			internal MethodInfo awake, start, update, fixedUpdate, lateUpdate, onEnable, onDisable, onDestroy, onGUI, onRenderImage;
 			internal readonly Dictionary<string, MethodInfo[]> named = new Dictionary<string, MethodInfo[]>();
 			internal bool perFrame;
 		}
@@ -38,6 +38,9 @@ namespace UnityEngine {
 			m.awake = Find(m, type, "Awake", 0); m.start = Find(m, type, "Start", 0); m.update = Find(m, type, "Update", 0);
 			m.fixedUpdate = Find(m, type, "FixedUpdate", 0); m.lateUpdate = Find(m, type, "LateUpdate", 0); m.onGUI = Find(m, type, "OnGUI", 0);
 			m.onEnable = Find(m, type, "OnEnable", 0); m.onDisable = Find(m, type, "OnDisable", 0); m.onDestroy = Find(m, type, "OnDestroy", 0);
+			for (Type t = type; m.onRenderImage == null && !IsEngineBase(t); t = t.BaseType)
+				m.onRenderImage = t.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+					null, new Type[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
 			m.perFrame = m.start != null || m.update != null || m.fixedUpdate != null || m.lateUpdate != null || m.onGUI != null;
 			return m;
 		}
@@ -68,10 +71,13 @@ namespace UnityEngine {
 
 		// Calls a message; an exception is logged, as Unity does, and does not stop the frame. An IEnumerator result runs as a coroutine.
 		static void Invoke(Component c, MethodInfo m, object arg = null, bool withArg = false) {
+			Invoke(c, m, withArg ? new object[] { arg } : null);
+		}
+		static void Invoke(Component c, MethodInfo m, object[] args) {
 			if (m == null) return;
 			object result;
 			try {
-				result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, withArg ? new object[] { arg } : null, null);
+				result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
 			} catch (Exception e) {
 				Debug.LogError(e.GetType().Name + " in " + c.GetType().Name + "." + m.Name + ": " + e.Message + "\n" + e.StackTrace);
 				return;
@@ -353,6 +359,21 @@ namespace UnityEngine {
 			}
 		}
 
+		// Each enabled camera renders the frame; the image effects on its object (OnRenderImage) take it in turn,
+		// the last one into the camera's target texture (null: the screen).
+		static void Render() {
+			foreach (Camera cam in FindAll(typeof(Camera), false)) {
+				if (!cam.enabled) continue;
+				List<Component> effects = cam.go.components.FindAll(c => c.live && c is MonoBehaviour && MessagesOf(c.GetType()).onRenderImage != null);
+				RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default, RenderTextureReadWrite.Default);
+				for (int i = 0; i < effects.Count; i++) {
+					RenderTexture dest = i == effects.Count - 1 ? cam.targetTexture : new RenderTexture(Screen.width, Screen.height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default);
+					Invoke(effects[i], MessagesOf(effects[i].GetType()).onRenderImage, new object[] { source, dest });
+					source = dest;
+				}
+			}
+		}
+
 		// A click on a collider sends it OnMouseDown.
 		static void MouseDown() {
 			if (!Input.down[0]) return;
@@ -375,6 +396,7 @@ namespace UnityEngine {
 			RunAll(m => m.update);
 			ResumeCoroutines(false);
 			RunAll(m => m.lateUpdate);
+			Render();
 			RunAll(m => m.onGUI);
 			ResumeCoroutines(true);
 			FlushDestroy();

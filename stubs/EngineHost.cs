@@ -9,15 +9,23 @@ namespace UnityEngine {
 		// Every Debug.LogError message and every exception thrown by a script message or coroutine, since the last Reset.
 		public static readonly List<string> Errors = new List<string>();
 
-		// Destroys every object, clears registries, time, input and errors; screen 1024x768.
+		// Destroys every object, clears registries, time, input and errors; a 1024x768 window on a display of that size.
 		public static void Reset() {
 			Engine.Reset();
 			Errors.Clear();
 			QuitRequested = false;
 			Screen.SetSize(1024, 768);
+			Screen.SetDisplay(1024, 768);
+			Screen.fullScreen = false;
 		}
 
 		public static void SetScreen(int width, int height) { Screen.SetSize(width, height); }
+		public static void SetDisplay(int width, int height) { Screen.SetDisplay(width, height); }
+
+		// The player's window gains or loses focus: every active object gets OnApplicationFocus.
+		public static void SetFocus(bool focused) {
+			foreach (GameObject g in Engine.objects.ToArray()) Engine.Send(g, "OnApplicationFocus", focused);
+		}
 
 		// The prefab becomes a template: kept out of the scene, never live; Resources.Load(path) returns it and Instantiate copies it live.
 		public static void RegisterPrefab(string path, GameObject prefab) {

@@ -7,14 +7,15 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		static int w = 1024, h = 768;
+		static int w = 1024, h = 768, displayW = 1024, displayH = 768;
 
 		public static int width { get { return w; } }
 		public static int height { get { return h; } }
 		public static bool fullScreen { get; set; }
 		public static bool showCursor { get; set; } = true;
 		public static float dpi { get { return 96f; } }
-		public static Resolution currentResolution { get { return new Resolution { width = w, height = h }; } }
+		// The display's resolution while in a window; the mode's (the window's size) in full screen.
+		public static Resolution currentResolution { get { return fullScreen ? new Resolution { width = w, height = h } : new Resolution { width = displayW, height = displayH }; } }
 		// The display modes offered by the stand-in display.
 		public static Resolution[] resolutions {
 			get {
@@ -28,6 +29,8 @@ namespace UnityEngine {
 		public static void SetResolution(int width, int height, bool fullscreen) { SetSize(width, height); fullScreen = fullscreen; }
 		// Host side (EngineHost): window size in pixels.
 		internal static void SetSize(int width, int height) { w = width; h = height; }
+		// Host side (EngineHost): the display's (desktop's) size in pixels.
+		internal static void SetDisplay(int width, int height) { displayW = width; displayH = height; }
 	}
 
 	public static class SystemInfo {

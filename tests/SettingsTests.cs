@@ -199,4 +199,38 @@ public class SettingsTests {
 		Assert.True(EngineHost.QuitRequested);
 		Assert.Empty(EngineHost.Errors);
 	}
+
+	[Fact]
+	public void ScreenFitFollowsAResizeAndAWideDisplayAllowsAWindow() {
+		Fresh().SetBool("screenfit", true);
+		ScreenFit fit = LevelKit.Object("Main Camera", Vector3.zero, null, go => {
+			go.AddComponent<Camera>();
+			go.AddComponent<ScreenFit>().fitShader = Shader.Find("Fit");
+		}).GetComponent<ScreenFit>();
+		EngineHost.Step();
+		Assert.Equal(0f, fit.scale2);
+
+		EngineHost.SetScreen(1920, 1080);
+		EngineHost.Step();
+		Assert.Equal(0.9f, fit.scale1, 4);
+		Assert.Equal(0.05f, fit.scale2, 4);
+		Assert.True(ResolutionController.DeprecateWindowed());
+		EngineHost.SetScreen(1024, 768);
+		EngineHost.SetDisplay(1920, 1080);
+		Assert.False(ResolutionController.DeprecateWindowed());
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void LosingFocusMutesAndStopsTime() {
+		Fresh();
+		new GameObject("Resolution").AddComponent<ResolutionController>();
+		EngineHost.SetFocus(false);
+		Assert.Equal(0f, AudioListener.volume);
+		Assert.Equal(0f, Time.timeScale);
+		EngineHost.SetFocus(true);
+		Assert.Equal(1f, AudioListener.volume);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(EngineHost.Errors);
+	}
 }
