@@ -234,7 +234,6 @@ public class BuildingTests {
 	[Fact]
 	public void TowerFallsAndIsRepairedAndTheOctopusOpensItsWay() {
 		Level(0, "");
-		EngineHost.RegisterPrefab("Effects/DestroyedTower", EngineHost.Prefab("Dust"));
 		GameObject ruin = EngineHost.Prefab("Ruin");
 		Spr(ruin);
 		ruin.AddComponent<DestroyedByTower>();

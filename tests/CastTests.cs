@@ -32,10 +32,6 @@ public class CastTests {
 	[Fact]
 	public void ZDrawnWithTheMouseStartsTheCastWhenCharged() {
 		LevelKit.OpenPaths(Scene.New());
-		GameObject rune = EngineHost.Prefab("RuneSprite");
-		rune.AddComponent<Animation>().clip = new AnimationClip("rune", 1f);
-		rune.AddComponent<RuneSprite>();
-		EngineHost.RegisterPrefab("Gestures/RuneSprite", rune);
 		new GameObject("Gestures").AddComponent<LineRenderer>().gameObject.AddComponent<GestureListener>();
 		AIBehaviour worker = LevelKit.Unit("Worker", new Vector3(0, -200, 0), ResourceManager.Types.WORKER);
 		CastSuperSpeed cast = LevelKit.Object("Cast", new Vector3(400, 300, 0), null, go => {
@@ -80,10 +76,6 @@ public class CastTests {
 	[Fact]
 	public void CastEnabledTwiceTellsListenersOnceAndALoadClearsIt() {
 		Scene.New();
-		GameObject trail = EngineHost.Prefab("TrailEffect");
-		trail.AddComponent<tk2dTrailParent>();
-		EngineHost.RegisterPrefab("Effects/TrailEffect", trail);
-		EngineHost.RegisterPrefab("Effects/TrailSprite", LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("TrailSprite"), "blank").gameObject);
 		Transport boat = ((GameObject)Object.Instantiate(Resources.Load("Transport/boat"))).GetComponent<Transport>();
 		LevelKit.Object("Totem", Vector3.zero, null, go => { go.AddComponent<tk2dTextMesh>(); go.AddComponent<HintTotemResource>(); });
 		EngineHost.Step(2);

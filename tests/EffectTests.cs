@@ -140,8 +140,6 @@ public class EffectTests {
 	[Fact]
 	public void SmallEffectsKeepTheirRules() {
 		Scene.New();
-		EngineHost.RegisterPrefab("Effects/SnowFlake", LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("SnowFlake"), "blank").gameObject);
-		EngineHost.RegisterPrefab("Effects/TrailSprite", LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("TrailSprite"), "blank").gameObject);
 		Snow snow = LevelKit.Object("Snow", Vector3.zero, null, go => go.AddComponent<Snow>().flakesCount = 2).GetComponent<Snow>();
 		Night night = LevelKit.Object("Night", Vector3.zero, null, go => go.AddComponent<Night>().shader = Shader.Find("Night")).GetComponent<Night>();
 		GameObject timed = LevelKit.Object("Timed", Vector3.zero, null, go => { go.AddComponent<ParticleSystem>().duration = 0.5f; go.AddComponent<DestroyTime>(); });

@@ -175,11 +175,6 @@ public class SettingsTests {
 	public void ExitAsksAndQuitsOnYesOnly() {
 		Fresh();
 		EngineHost.RegisterAsset("Localization/en", new TextAsset("ui.profilelist.deleteapprove=Quit?"));
-		GameObject window = EngineHost.Prefab("Window");
-		LevelKit.Text("Text", window.transform);
-		Clickable("Yes", new Vector3(-100, -100, 0), window.transform);
-		Clickable("No", new Vector3(100, -100, 0), window.transform);
-		EngineHost.RegisterPrefab("UI/Window", window);
 		GameObject exit = LevelKit.Object("Exit", new Vector3(0, 200, 0), null, go => {
 			LevelKit.Sprite<tk2dSprite>(go, "blank");
 			go.AddComponent<BoxCollider>();

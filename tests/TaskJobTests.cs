@@ -36,9 +36,13 @@ public class TaskJobTests {
 		return LevelKit.Unit("Worker", new Vector3(x, y, 0), ResourceManager.Types.WORKER);
 	}
 
+	static GameObject PopupOf(Component target) {
+		return (GameObject)typeof(Hint).GetField("popup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target.GetComponent<Hint>());
+	}
+
 	// The texts of the popup a target's Hint shows.
 	static string Popup(Component target) {
-		GameObject popup = (GameObject)typeof(Hint).GetField("popup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target.GetComponent<Hint>());
+		GameObject popup = PopupOf(target);
 		string s = "";
 		if (popup != null) foreach (tk2dTextMesh t in popup.GetComponentsInChildren<tk2dTextMesh>()) s += t.text + "|";
 		return s;
@@ -88,6 +92,8 @@ public class TaskJobTests {
 		GameObject.Find("LivingMain").GetComponent<Building>().available = false;
 		LevelKit.Click(fire.gameObject, 0);
 		Assert.Contains("Building on fire!", Popup(fire));
+		Bounds frame = PopupOf(fire).renderer.bounds, text = PopupOf(fire).GetComponentInChildren<tk2dTextMesh>().renderer.bounds;
+		Assert.True(frame.min.x <= text.min.x && text.max.x <= frame.max.x && frame.min.y <= text.min.y && text.max.y <= frame.max.y);
 		Assert.True(Failed());
 		GameObject.Find("LivingMain").GetComponent<Building>().available = true;
 

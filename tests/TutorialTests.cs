@@ -8,30 +8,6 @@ public class TutorialTests {
 	const string Goal = "[GOAL_1]\ntype=complete\ncompleters=Stone\nheader=g.stone\n";
 	const string Texts = "tut.hello=Hello, chief\ntut.wood=Click the totem\nbrief.header=Level %n\n";
 
-	// Kit prefabs, plus the message boxes (faces, text, a collider for DialogStep's click), the click prompt and the arrow.
-	static void Prefabs() {
-		foreach (string name in new string[] { "DialogMessage", "DialogMessageReverse" }) {
-			GameObject box = EngineHost.Prefab(name);
-			box.transform.position = new Vector3(0, -300, -50);
-			box.AddComponent<BoxCollider>().size = new Vector3(300, 100, 1);
-			GameObject back = LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("Face_Back"), "blank").gameObject;
-			back.transform.parent = box.transform;
-			LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("hero"), "brother_big_icon").transform.parent = back.transform;
-			LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("elder"), "brother_small_icon").transform.parent = back.transform;
-			LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("Face"), "blank").transform.parent = box.transform;
-			LevelKit.Text("Text", box.transform);
-			EngineHost.Prefab("ClickToContinue").transform.parent = box.transform;
-			EngineHost.RegisterPrefab("Dialogs/" + name, box);
-		}
-		GameObject ctc = EngineHost.Prefab("ClickToContinue");
-		ctc.transform.position = new Vector3(0, 300, -50);
-		ctc.AddComponent<BoxCollider>().size = new Vector3(200, 50, 1);
-		ctc.AddComponent<ClickToContinue>();
-		EngineHost.RegisterPrefab("UI/ClickToContinue", ctc);
-		EngineHost.RegisterPrefab("Tutorials/TutorialArrow_3", LevelKit.Sprite<tk2dSprite>(EngineHost.Prefab("TutorialArrow_3"), "arrow").gameObject);
-		EngineHost.RegisterAsset("Localization/en", new TextAsset(Texts));
-	}
-
 	static GameObject Thing(string name, Vector3 pos) {
 		return LevelKit.Object(name, pos, GameObject.Find("Game").transform, go => {
 			LevelKit.Sprite<tk2dSprite>(go, "blank");
@@ -41,7 +17,7 @@ public class TutorialTests {
 
 	static GameObject Level() {
 		Scene.New();
-		Prefabs();
+		EngineHost.RegisterAsset("Localization/en", new TextAsset(Texts));
 		Thing("Stone", new Vector3(0, 250, 0));
 		LevelKit.Goals(new TextAsset(Goal));
 		return Thing("Totem", new Vector3(300, 150, 0));
@@ -193,7 +169,7 @@ public class TutorialTests {
 	[Fact]
 	public void BriefingFillsItsSectionPausesTheLevelAndItsStartButtonBringsTheDialogBack() {
 		LevelKit.Start();
-		Prefabs();
+		EngineHost.RegisterAsset("Localization/en", new TextAsset(Texts));
 		EngineHost.RegisterAsset("Levels/order", new TextAsset("level_1\nlevel_2\n"));
 		BriefingScreen briefing = null;
 		EngineHost.RegisterScene("level_2", () => {

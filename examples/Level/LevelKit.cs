@@ -66,7 +66,12 @@ public static class LevelKit {
 		popup.AddComponent<MeshFilter>();
 		popup.AddComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Popup"));
 		popup.renderer.sharedMaterial.mainTexture = new Texture2D(64, 64);
-		popup.AddComponent<PopupHint>();
+		// ShowMessage lays its header in the prefab's frame, from its middle: one line, 20 high and 170 wide from the
+		// middle. The frame's sizes are kept as the editor saves them (PopupMesh runs in edit mode).
+		PopupHint frame = popup.AddComponent<PopupHint>();
+		frame.sx = 300;
+		frame.sy = 20;
+		frame.CreateSquares(frame.sx, frame.sy);
 		EngineHost.RegisterPrefab("UI/Game/Popup/PopupHint", popup);
 
 		GameObject bar = EngineHost.Prefab("RoundBar");
@@ -75,9 +80,54 @@ public static class LevelKit {
 		bar.AddComponent<RoundBar>();
 		EngineHost.RegisterPrefab("UI/Game/RoundBar", bar);
 
-		GameObject fx = EngineHost.Prefab("TaskCompletedEmitter");
-		fx.AddComponent<ParticleSystem>();
-		EngineHost.RegisterPrefab("Effects/TaskCompletedEmitter", fx);
+		foreach (string name in new string[] { "TaskCompletedEmitter", "StarTrack", "DestroyedTower" }) {
+			GameObject fx = EngineHost.Prefab(name);
+			fx.AddComponent<ParticleSystem>();
+			EngineHost.RegisterPrefab("Effects/" + name, fx);
+		}
+		GameObject trail = EngineHost.Prefab("TrailEffect");
+		trail.AddComponent<tk2dTrailParent>();
+		EngineHost.RegisterPrefab("Effects/TrailEffect", trail);
+		EngineHost.RegisterPrefab("Effects/TrailSprite", SpritePrefab("TrailSprite", "blank").gameObject);
+		EngineHost.RegisterPrefab("Effects/SnowFlake", SpritePrefab("SnowFlake", "blank").gameObject);
+		EngineHost.RegisterPrefab("UI/MapTrackMarker", SpritePrefab("MapTrackMarker", "blank").gameObject);
+		GameObject rune = SpritePrefab("RuneSprite", "blank").gameObject;
+		rune.AddComponent<Animation>().clip = new AnimationClip("rune", 1f);
+		rune.AddComponent<RuneSprite>();
+		EngineHost.RegisterPrefab("Gestures/RuneSprite", rune);
+
+		// The tutorial's message boxes: the persons' faces on their backing, the face and text DialogStep sets,
+		// the click prompt it hides and a collider for its click; then the click prompt and its arrow.
+		foreach (string name in new string[] { "DialogMessage", "DialogMessageReverse" }) {
+			GameObject box = EngineHost.Prefab(name);
+			box.transform.position = new Vector3(0, -300, -50);
+			box.AddComponent<BoxCollider>().size = new Vector3(300, 100, 1);
+			tk2dSprite back = SpritePrefab("Face_Back", "blank");
+			back.transform.parent = box.transform;
+			SpritePrefab("hero", "brother_big_icon").transform.parent = back.transform;
+			SpritePrefab("elder", "brother_small_icon").transform.parent = back.transform;
+			SpritePrefab("Face", "blank").transform.parent = box.transform;
+			Text("Text", box.transform);
+			EngineHost.Prefab("ClickToContinue").transform.parent = box.transform;
+			EngineHost.RegisterPrefab("Dialogs/" + name, box);
+		}
+		GameObject prompt = EngineHost.Prefab("ClickToContinue");
+		prompt.transform.position = new Vector3(0, 300, -50);
+		prompt.AddComponent<BoxCollider>().size = new Vector3(200, 50, 1);
+		prompt.AddComponent<ClickToContinue>();
+		EngineHost.RegisterPrefab("UI/ClickToContinue", prompt);
+		EngineHost.RegisterPrefab("Tutorials/TutorialArrow_3", SpritePrefab("TutorialArrow_3", "arrow").gameObject);
+
+		// The yes/no window: the question and the two buttons that Window wires.
+		GameObject window = EngineHost.Prefab("Window");
+		window.AddComponent<Window>();
+		Text("Text", window.transform);
+		foreach (string name in new string[] { "Yes", "No" }) {
+			Transform answer = SpritePrefab(name, "blank").transform;
+			answer.parent = window.transform;
+			answer.localPosition = new Vector3(name == "Yes" ? -100 : 100, -100, 0);
+		}
+		EngineHost.RegisterPrefab("UI/Window", window);
 
 		GoalPrefab<GoalComplete>("Goals/GoalComplete");
 		GoalPrefab<GoalResource>("Goals/GoalResource");
