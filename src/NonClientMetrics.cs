@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 // Windows NONCLIENTMETRICS (window border and caption sizes), read with SystemParametersInfo

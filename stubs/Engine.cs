@@ -363,8 +363,8 @@ namespace UnityEngine {
 		// the last one into the camera's target texture (null: the screen).
 		static void Render() {
 			foreach (Camera cam in FindAll(typeof(Camera), false)) {
-				if (!cam.enabled) continue;
 				List<Component> effects = cam.go.components.FindAll(c => c.live && c is MonoBehaviour && MessagesOf(c.GetType()).onRenderImage != null);
+				if (!cam.enabled || effects.Count == 0) continue;
 				RenderTexture source = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.Default, RenderTextureReadWrite.Default);
 				for (int i = 0; i < effects.Count; i++) {
 					RenderTexture dest = i == effects.Count - 1 ? cam.targetTexture : new RenderTexture(Screen.width, Screen.height, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Default);

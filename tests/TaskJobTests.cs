@@ -92,7 +92,8 @@ public class TaskJobTests {
 		GameObject.Find("LivingMain").GetComponent<Building>().available = false;
 		LevelKit.Click(fire.gameObject, 0);
 		Assert.Contains("Building on fire!", Popup(fire));
-		Bounds frame = PopupOf(fire).renderer.bounds, text = PopupOf(fire).GetComponentInChildren<tk2dTextMesh>().renderer.bounds;
+		GameObject popup = PopupOf(fire);
+		Bounds frame = popup.renderer.bounds, text = popup.GetComponentInChildren<tk2dTextMesh>().renderer.bounds;
 		Assert.True(frame.min.x <= text.min.x && text.max.x <= frame.max.x && frame.min.y <= text.min.y && text.max.y <= frame.max.y);
 		Assert.True(Failed());
 		GameObject.Find("LivingMain").GetComponent<Building>().available = true;
