@@ -519,7 +519,7 @@ public class AIBehaviour : MonoBehaviour
             return livingBuilding;
         }
 
-        if (Type != ResourceManager.Types.WORKER)
+        if (Type != ResourceManager.Types.WORKER && Type != ResourceManager.Types.WARRIOR)
         {
             return null;
         }

@@ -34,7 +34,7 @@ public class Goal_Bird : GoalComposite
 
     private Vector2 GetRandomPosition()
     {
-        int rad = Random.Range(0, 3);
+        int rad = Random.Range(0, 4);
         
         if (rad == 0)
         {

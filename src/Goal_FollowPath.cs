@@ -21,6 +21,10 @@ public class Goal_FollowPath : GoalComposite<AIBehaviour> {
 			if(Bot.attachedTransport != null && Bot.attachedTransportWayPoint != null) {
 				WayPoint targetWayPoint = _path.GetWayPoint(_path.GetLength() - 1);
 				_path = PathManager.GetInstance().FindPath(Bot.attachedTransportWayPoint, targetWayPoint);
+				if(_path == null) {
+					Status = GoalStatus.failed;
+					return;
+				}
 				_wayPoint = _path.GetWayPoint(_idx);	
 			}else{
 				_wayPoint = _path.GetWayPoint(_idx);

@@ -107,6 +107,7 @@ public class Goal_Progress : GoalComposite<AIBehaviour> {
 	
 	public override void Terminate() {
 		sprite.animationEventDelegate = null;
+		RemoveProgressBar();
 	}
 	
 	public override void BroadcastMessage(Hashtable message) {

@@ -22,6 +22,10 @@ public class PathUpdateListener : MonoBehaviour
 
 	void OnDisable()
 	{
-		PathManager.GetInstance().listeners.Remove(this);
+		if (PathManager.GetInstance() != null)
+		{
+			PathManager.GetInstance().listeners.Remove(this);
+		}
+		added = false;
 	}
 }

@@ -515,8 +515,8 @@ public class TaskManager : MonoBehaviour {
 					for (int i = 0; i < unitList.Count; i++)
 					{
 						// Fails when any unit of a needed type lives in a building that is not
-						// available; this expects that home to have a Building component.
-						if (unitList[i].Type == entry.Key && unitList[i].GetLiving() != null && !unitList[i].GetLiving().GetComponent<Building>().available)
+						// available; a home without a Building component is always available.
+						if (unitList[i].Type == entry.Key && unitList[i].GetLiving() != null && unitList[i].GetLiving().GetComponent<Building>() != null && !unitList[i].GetLiving().GetComponent<Building>().available)
 						{
 							go.GetComponent<Hint>().ShowMessage("Building on fire!");
 							return false;

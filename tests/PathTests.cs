@@ -102,6 +102,11 @@ public class PathTests {
 		LevelKit.Seconds(1);
 		Assert.Equal(AIBehaviour.States.STATE_BUSY, worker.State);
 		Assert.Equal(0, Scene.Count(ResourceManager.Types.WORKER));
+		// hidden and shown again, the worker still hears of path updates
+		worker.gameObject.active = false;
+		EngineHost.Step();
+		worker.gameObject.active = true;
+		EngineHost.Step();
 
 		GameObject.Destroy(tree);
 		EngineHost.Step();
@@ -119,6 +124,7 @@ public class PathTests {
 		GameObject end = new GameObject("End");
 		// tunnel at 200, piers at 400 and 600, landing at 800
 		WayPoint[] wps = Chain(paths, 0, end, 0, 200, 400, 600, 800);
+		WayPoint island = LevelKit.WayPoint(paths, "island", new Vector3(600, 300, 0), null);
 		wps[1].visible = false;
 		wps[2].transport = wps[3].transport = true;
 		LevelKit.OpenPaths(paths);
@@ -149,6 +155,13 @@ public class PathTests {
 		Assert.True(worker.attachedTransport == null);
 		Assert.True(worker.renderer.enabled);
 		Assert.Equal(500, worker.speed);
+
+		// on board at a pier with no way on, a walk fails and the unit stays
+		worker.attachedTransport = new GameObject("Boat");
+		worker.attachedTransportWayPoint = island;
+		worker.AddSubGoal(new Goal_FollowTo(worker.gameObject, end));
+		EngineHost.Step(2);
+		Assert.True(Near(worker.gameObject, wps[4]));
 		Assert.Empty(EngineHost.Errors);
 	}
 

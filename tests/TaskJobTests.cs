@@ -120,6 +120,10 @@ public class TaskJobTests {
 			Assert.Null(r.GetComponentInChildren<TaskMarker>());
 			Assert.False(r.GetComponent<MasterObject>().locked);
 		}
+		// a home without a Building is no burning building
+		Object.DestroyImmediate(GameObject.Find("LivingMain").GetComponent<Building>());
+		LevelKit.Click(fire.gameObject, 0);
+		Assert.True(Queued(fire));
 		Assert.Empty(EngineHost.Errors);
 	}
 

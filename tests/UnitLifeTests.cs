@@ -39,7 +39,11 @@ public class UnitLifeTests {
 		Row(paths, stone);
 		AIBehaviour near = LevelKit.Unit("Near", new Vector3(-200, -150, 0), ResourceManager.Types.WORKER);
 		AIBehaviour cut = LevelKit.Unit("Cut", new Vector3(300, 100, 0), ResourceManager.Types.WORKER);
+		AIBehaviour warrior = LevelKit.Unit("Warrior", new Vector3(-200, -150, 0), ResourceManager.Types.WARRIOR);
 		LevelKit.Seconds(2);
+		// With no barrack, a warrior lives in the main house and is free there.
+		Assert.Equal(AIBehaviour.States.STATE_FREE, warrior.State);
+		Assert.True(Near(warrior, -260, -200));
 		Assert.Equal(2, ResourceManager.GetInstance().workersCount);
 		Assert.Equal(1, Scene.Count(ResourceManager.Types.WORKER));
 		Assert.True(Near(near, -300, -200));
@@ -52,7 +56,7 @@ public class UnitLifeTests {
 		paths.UpdateEvent();
 		LevelKit.Seconds(4);
 		Assert.Equal(2, Scene.Count(ResourceManager.Types.WORKER));
-		Assert.True(Near(cut, -260, -200));
+		Assert.True(Near(cut, -340, -200));
 		Assert.Equal(AIBehaviour.States.STATE_FREE, cut.State);
 
 		Object.Destroy(near.gameObject);
@@ -208,7 +212,7 @@ public class UnitLifeTests {
 		back.gameObject.tag = "Background";
 		GameObject hidden = LevelKit.Object("Hidden", new Vector3(0, -100, 0), GameObject.Find("Game").transform, go => LevelKit.Sprite<tk2dSprite>(go, "blank"));
 		hidden.active = false;
-		AIBehaviour walker = LevelKit.Unit("Walker", new Vector3(-300, -150, 0), ResourceManager.Types.WARRIOR);
+		AIBehaviour walker = LevelKit.Unit("Walker", new Vector3(-300, -150, 0), ResourceManager.Types.ENEMY);
 		walker.gameObject.AddComponent<TestPath>().toWaypoint = row[2].gameObject;
 		new GameObject("Z").AddComponent<ZInit>();
 		EngineHost.Step(2);
