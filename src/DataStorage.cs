@@ -241,6 +241,7 @@ public class DataStorage : MonoBehaviour
 			{
 				Debug.Log("Catch deserialize fault!");
 				UINotifier.ShowProfileCorrupted = true;
+				hash = new Hashtable();
                 Save();
 			}
 			if (hash == null)

@@ -216,6 +216,7 @@ public class Preloader : MonoBehaviour
 			}
 
 			Debug.Log("Download is done!");
+			download.Dispose();
 		}
 		else
 		{

@@ -36,5 +36,7 @@ namespace UnityEngine
 			else error = File.Exists(path) ? "not a valid asset bundle: " + path : "file not found: " + path;
 		}
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+		// The loaded bundle stays; the stand-in holds no download buffers to free.
+		public void Dispose() { }
 	}
 }

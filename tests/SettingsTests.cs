@@ -104,7 +104,7 @@ public class SettingsTests {
 		ds.ChooseProfile("Bob");
 		Assert.True(UINotifier.ShowProfileCorrupted);
 		Assert.Equal(0, ds.GetInt("level", 0));
-		Assert.NotNull(BinarySerializer.Deserialize(SaveFile("1.dat")));
+		Assert.Empty((System.Collections.Hashtable)BinarySerializer.Deserialize(SaveFile("1.dat")));
 
 		File.WriteAllText(SaveFile("config.dat"), "garbage");
 		ds = Restart();
