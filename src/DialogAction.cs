@@ -1,8 +1,8 @@
 /*
  * Shows a tutorial message from one character with localized text, pauses the game timer, and
  * places arrows over a target found by name or at the coordinates in arrowData. The step ends when
- * the target reports object_clicked or disappears. Finish then removes the message and unpauses
- * the timer only if this step paused it.
+ * the target reports object_clicked or disappears, or, with no target named, on a click. Finish
+ * then removes the message and unpauses the timer only if this step paused it.
  */
 using UnityEngine;
 
@@ -112,8 +112,8 @@ public class DialogAction : BaseDialog
 
 	void Update()
 	{
-		// If target removed
-		if (targetGameObject == null && !finished)
+		// If target removed, or, with no target named, on the player's click
+		if ((target != null ? targetGameObject == null : Input.GetMouseButtonDown(0)) && !finished)
 		{
 			// A destroyed target compares equal to null. The finished flag keeps Finish from
 			// running again before the deferred Destroy takes effect.

@@ -47,7 +47,8 @@ public class DialogListener : BaseDialog
     
     /// <summary>
     /// The hash carries the event name and its sender. Each matching sender is unsubscribed and
-    /// dropped from the list, and the step finishes when none remain.
+    /// dropped from the list, as is any target destroyed meanwhile, and the step finishes when none
+    /// remain.
     /// </summary>
     void OnEventEx(Hashtable hash)
     {
@@ -57,6 +58,7 @@ public class DialogListener : BaseDialog
 			item.GetComponent<EventDispatcher>().RemoveEventListener(gameObject);
 
 			targetGameObjects.Remove(item);
+			targetGameObjects.RemoveAll(go => go == null);
 			if (targetGameObjects.Count == 0)
 			{
 				Finish();

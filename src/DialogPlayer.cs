@@ -52,7 +52,7 @@ public class DialogPlayer : MonoBehaviour
     bool isCondition = false;
 
     string line = fileHandler.ReadLine();
-    if (!string.IsNullOrEmpty(line))
+    if (line != null)
     {
       line = line.Trim();
       if (!string.IsNullOrEmpty(line) && line.Substring(0, 1) != "#")
@@ -223,9 +223,12 @@ public class DialogPlayer : MonoBehaviour
               string moveto = "";
               do
               {
-                moveto = fileHandler.ReadLine().Trim();
+                moveto = fileHandler.ReadLine();
+                if (moveto == null)
+                  break;
+                moveto = moveto.Trim();
 
-                if (moveto[0] == '!')
+                if (moveto.Length > 0 && moveto[0] == '!')
                   moveto = moveto.Substring(1);
 
               }

@@ -170,7 +170,10 @@ public class DialogStep : MonoBehaviour
     else if (!string.IsNullOrEmpty(tname))
     {
       GameObject target = Find(tname);
-      GameObjectList.Add(target);
+      if (target != null)
+      {
+        GameObjectList.Add(target);
+      }
     }
     return GameObjectList;
   }
@@ -306,7 +309,7 @@ public class DialogStep : MonoBehaviour
 
   private void OnEvent(string eventName)                  
   {
-    if (eventName == targetEvent)
+    if (eventName == targetEvent && targetList.Count > 0)
     {
       targetList.RemoveAt(0);
 
@@ -328,7 +331,7 @@ public class DialogStep : MonoBehaviour
     DialogStep dialogStep       = go.AddComponent<DialogStep>();
 
     if (parser.GetSetting(step_id, "startDelay") != null)
-      dialogStep.startDelay     = float.Parse(parser.GetSetting(step_id, "startDelay"));
+      dialogStep.startDelay     = float.Parse(parser.GetSetting(step_id, "startDelay"), System.Globalization.CultureInfo.InvariantCulture);
 
     dialogStep.targetName       = parser.GetSetting(step_id, "target");
     dialogStep.targetEvent      = parser.GetSetting(step_id, "targetEvent");

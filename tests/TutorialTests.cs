@@ -70,11 +70,18 @@ public class TutorialTests {
 		Assert.False(InputManager.GetInstance().enabled);
 		Assert.True(TimeManager.instance.paused);
 		Assert.Empty(EngineHost.Errors);
+
+		// A listed target destroyed meanwhile is not waited for; a blank line is read past.
+		totem = Level();
+		Player("ev_object_clicked:Totem,Other\n\nmsg_hero:tut.hello\n");
+		Object.Destroy(Thing("Other", Vector3.zero));
+		LevelKit.Click(totem, 0);
+		Assert.Equal("Hello, chief", Shown("DialogMessage"));
 	}
 
 	[Fact]
 	public void ConditionalLinesFollowTheTutorialSettingAndIfExistsSkipsToEndif() {
-		string script = "!msg_hero:tut.hello\nif_exists:Nowhere\nmsg_hero:skipped\n!msg_hero:skipped\nendif\nif_exists:Totem\n<msg_elder:tut.wood\nendif\nwait:1\nmsg_hero:last\n";
+		string script = "!msg_hero:tut.hello\nif_exists:Nowhere\nmsg_hero:skipped\n\n!msg_hero:skipped\nendif\nif_exists:Totem\n<msg_elder:tut.wood\nendif\nwait:1\nmsg_hero:last\nif_exists:Nowhere\nmsg_hero:no endif\n";
 		try {
 			foreach (bool tutorial in new bool[] { true, false }) {
 				Level();
@@ -94,6 +101,9 @@ public class TutorialTests {
 				Assert.Null(Shown("DialogMessage"));
 				LevelKit.Seconds(1.5f);
 				Assert.Equal("last", Shown("DialogMessage"));
+				LevelKit.Seconds(1);
+				ClickAt(-300, 0);
+				Assert.Null(Shown("DialogMessage"));
 				Assert.Empty(EngineHost.Errors);
 			}
 		} finally {
@@ -132,6 +142,15 @@ public class TutorialTests {
 		Assert.False(TimeManager.instance.paused);
 		Assert.Null(Shown("DialogMessage"));
 		Assert.Empty(EngineHost.Errors);
+
+		// With an arrow at coordinates and no target the action waits for a click.
+		Level();
+		Player("act_hero:tut.wood@200,-50,90\n");
+		LevelKit.Seconds(1);
+		Assert.Equal("Click the totem", Shown("DialogMessage"));
+		ClickAt(0, 0);
+		Assert.Null(Shown("DialogMessage"));
+		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Fact]
@@ -163,6 +182,11 @@ public class TutorialTests {
 
 		ClickAt(-37, -192);
 		Assert.True(TimeManager.instance.paused);
+
+		// A step that activates an object missing from the scene still shows its box.
+		DialogStep.LoadStep(new IniParser(new TextAsset("[STEP_2]\nactivate=Nowhere\ntext=Next\nperson=x\n")), 2);
+		LevelKit.Seconds(0.1f);
+		Assert.Equal("Next", Shown("DialogMessage"));
 		Assert.Empty(EngineHost.Errors);
 	}
 
