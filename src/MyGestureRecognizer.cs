@@ -45,9 +45,9 @@ public class MyGestureRecognizer {
                 templates.Add("square", directions);
 
             directions = new List<Vector2>();
-            directions.Add(new Vector2(1, 0.25f));
-            directions.Add(new Vector2(6, 0.25f));
-            directions.Add(new Vector2(3, 0.25f));
+            directions.Add(new Vector2(1, 0.333f));
+            directions.Add(new Vector2(6, 0.333f));
+            directions.Add(new Vector2(3, 0.333f));
                 templates.Add("cross", directions);
 
             directions = new List<Vector2>();
@@ -94,7 +94,10 @@ public class MyGestureRecognizer {
         for (int i = 0; i < points.Count; i++)
         {
             if (i == 0)
+            {
                 result.Add(points[i]);
+                prevPoint = points[i];
+            }
             else
             {
                 if (Vector2.Distance(points[i], prevPoint) > MIN_FILTER_DISTANCE)
@@ -256,6 +259,7 @@ public class MyGestureRecognizer {
         if (origPattern.Count > origTemplate.Count)                 // Если Рисунок длиннее нужного - приводим к длине образца
         {
             pattern = OptimizePattern(origPattern, origTemplate.Count);
+            NormalizeDirections(pattern);
         }
         else if (origPattern.Count < origTemplate.Count)            // Если Рисунок короче нужного - наоборот
         {
