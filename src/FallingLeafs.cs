@@ -18,6 +18,7 @@ public class FallingLeafs : MonoBehaviour {
       GameObject go = GameObject.Instantiate(leafPrefabs[Random.Range(0, leafPrefabs.Length)], Vector3.zero, Quaternion.identity) as GameObject;
       go.AddComponent<Leaf>();
       go.transform.parent = transform;
+      leafsPool[i] = go;
 
       go.GetComponent<Leaf>().fallingLeafs = this;
     }

@@ -193,6 +193,10 @@ public class Hint : MonoBehaviour {
                 sprite.color = new Color(1, 1, 1, 1);
                 sprite.colorAlpha = 1;
             }
+            tk2dTextMesh[] meshes = popup.GetComponentsInChildren<tk2dTextMesh>();
+            foreach (tk2dTextMesh mesh in meshes) {
+                mesh.colorAlpha = 1;
+            }
         }
 
     }
@@ -306,7 +310,7 @@ public class Hint : MonoBehaviour {
 
                 Dictionary<ResourceManager.Types, int> givesDictionary = options["spot"] as Dictionary<ResourceManager.Types, int>;
                 if (givesDictionary != null && givesDictionary.Count > 0) {
-                    GameObject giveBlock = CreateResourceBlock("UI/Game/Popup/PopupText", resource.GiveHeader, givesDictionary, false);
+                    GameObject giveBlock = CreateResourceBlock("UI/Game/Popup/PopupText", resource != null ? resource.GiveHeader : "ui.hint.give", givesDictionary, false);
                     popupHint.AddBlock( giveBlock );
                 }
                 break;

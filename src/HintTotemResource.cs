@@ -28,6 +28,7 @@ public class HintTotemResource : MonoBehaviour {
         } else {
             this.textMesh.color = Color.blue;
         }
+        this.textMesh.Commit();
 
         _castEnabled = !_castEnabled;
     }

@@ -13,13 +13,13 @@ public class MouseOverHighlight : MonoBehaviour {
 
     void OnPointerEnter() {
         if (renderer != null) {
-            renderer.sharedMaterial.SetColor( "_Brightness", new Color( 0.2f, 0.2f, 0.2f, 0.2f ) );
+            renderer.material.SetColor( "_Brightness", new Color( 0.2f, 0.2f, 0.2f, 0.2f ) );
         }
     }
 
     void OnPointerExit() {
         if (renderer != null) {
-            renderer.sharedMaterial.SetColor( "_Brightness", new Color( 0, 0, 0, 0 ) );
+            renderer.material.SetColor( "_Brightness", new Color( 0, 0, 0, 0 ) );
         }
     }
 }

@@ -18,6 +18,11 @@ public class Night : MonoBehaviour
         instance = this;
     }
 
+    void OnDestroy()
+    {
+        DestroyImmediate(material);
+    }
+
     void OnDisable()
     {
         instance = null;

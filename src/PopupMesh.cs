@@ -100,8 +100,8 @@ public class PopupMesh : MonoBehaviour {
 				Triangles[j + 1] = i + 1;
 				Triangles[j + 2] = i + 2;
 				Triangles[j + 3] = i;
-				Triangles[j + 4] = i + 1;
-				Triangles[j + 5] = i + 3;
+				Triangles[j + 4] = i + 3;
+				Triangles[j + 5] = i + 1;
 
 				j += 6;
 				i += 4;

@@ -53,6 +53,9 @@ public class Snow : MonoBehaviour {
         if (pos.x > 640.0f) {
             pos.x = -640.0f;
         }
+        if (pos.x < -640.0f) {
+            pos.x = 640.0f;
+        }
         if (pos.y < -400.0f) {
             pos.y = 400.0f;
         }

@@ -56,6 +56,9 @@ public class SnowSelectLevel : MonoBehaviour {
         if (pos.x > transform.position.x + Radius) {
             pos.x = transform.position.x - Radius;
         }
+        if (pos.x < transform.position.x - Radius) {
+            pos.x = transform.position.x + Radius;
+        }
         if (pos.y < transform.position.y - Radius) {
             pos.y = transform.position.y + Radius;
         }

@@ -14,6 +14,7 @@ public class ZUpdate : MonoBehaviour
 		if (gameObject.CompareTag("Background"))
 		{
 			Destroy(this);
+			return;
 		}
 
 		FixedUpdate();

@@ -73,6 +73,13 @@ public class EffectTests {
 			Assert.Equal(new Vector2(c / 3f, r / 3f), mesh.uv[q * 4]);
 			Assert.Equal(new Vector2(c / 3f + 1 / 3f, r / 3f + 1 / 3f), mesh.uv[q * 4 + 1]);
 		}
+		// Every triangle winds clockwise as the camera sees it, so none is culled as a back face.
+		Vector3[] v = mesh.vertices;
+		int[] tri = mesh.triangles;
+		for (int t = 0; t < 54; t += 3) {
+			Vector3 a = v[tri[t + 1]] - v[tri[t]], b = v[tri[t + 2]] - v[tri[t]];
+			Assert.True(a.x * b.y - a.y * b.x < 0);
+		}
 	}
 
 	static string[] Shaders(SpriteChunk c) {
@@ -141,17 +148,23 @@ public class EffectTests {
 	public void SmallEffectsKeepTheirRules() {
 		Scene.New();
 		Snow snow = LevelKit.Object("Snow", Vector3.zero, null, go => go.AddComponent<Snow>().flakesCount = 2).GetComponent<Snow>();
+		SnowSelectLevel area = LevelKit.Object("Area", new Vector3(100, 0, 0), null, go => go.AddComponent<SnowSelectLevel>().flakesCount = 1).GetComponent<SnowSelectLevel>();
 		Night night = LevelKit.Object("Night", Vector3.zero, null, go => go.AddComponent<Night>().shader = Shader.Find("Night")).GetComponent<Night>();
 		GameObject timed = LevelKit.Object("Timed", Vector3.zero, null, go => { go.AddComponent<ParticleSystem>().duration = 0.5f; go.AddComponent<DestroyTime>(); });
 		tk2dSprite unit = LevelKit.Sprite<tk2dSprite>(new GameObject("Unit"), "worker_icon");
 		GameObject trail = LevelKit.Object("Trail", Vector3.zero, null, go => go.AddComponent<tk2dTrailParent>().targetSprite = unit);
 		GameObject house = LevelKit.Object("House", new Vector3(50, 60, 0), null, go => LevelKit.Sprite<tk2dSprite>(go, "blank"));
 		EngineHost.Step();
-		// A flake past the right and the bottom edge comes back at the left and the top.
-		Transform flake = snow.transform.GetChild(0);
+		// A flake past the right and the bottom edge comes back at the left and the top; past the left, at the right.
+		Transform flake = snow.transform.GetChild(0), other = area.transform.GetChild(0);
 		flake.position = new Vector3(641, -401, -2000);
+		other.position = new Vector3(69, 0, -2000);
 		EngineHost.Step();
 		Assert.Equal(new Vector3(-640, 400), new Vector3(flake.position.x, flake.position.y));
+		Assert.Equal(130, other.position.x);
+		flake.position = new Vector3(-641, 0, -2000);
+		EngineHost.Step();
+		Assert.Equal(640, flake.position.x);
 		GameUIAnimations.GetInstance().BuildingShake(house);
 		for (int i = 0; i < 20; i++) {
 			unit.transform.position += Vector3.right * 10;

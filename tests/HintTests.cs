@@ -104,6 +104,9 @@ public class HintTests {
 		Assert.Equal(new List<string> { "Wood pile", "Hello" }, Texts(Popup().transform));
 		LevelKit.Seconds(0.6f);
 		Assert.Null(Popup());
+		// A spot whose object has no Resource: its yields under the default header.
+		hint.ShowPopup(iTween.Hash("type", Hint.HintType.TYPE_SPOT, "header", "wood", "spot", new Dictionary<ResourceManager.Types, int> { { ResourceManager.Types.WOOD, 4 } }));
+		Assert.Equal(new List<string> { "Wood pile", "Gives", "4" }, Texts(Popup().transform));
 
 		GameObject b = Off<PermanentResourceEmitter>(e => { e.Type = ResourceManager.Types.WOOD; e.Count = 2; });
 		b.AddComponent<Upgrade>();
