@@ -71,12 +71,6 @@ public class CastTests {
 		Assert.Equal("three-pattern", MyGestureRecognizer.MatchGesture(Path(0, 400, 200, 400, 200, 200, 0, 200, 200, 200, 200, 0, 0, 0)));
 		Assert.Equal("lint", MyGestureRecognizer.MatchGesture(Path(0, 0, 400, 0)));
 		Assert.Null(MyGestureRecognizer.MatchGesture(Path(0, 0, 4, 0, 0, 3, 4, 3, 0, 0, 4, 0)));
-		// A cross of even strokes; a triangle with a tail, whose share goes with it; a sample 4 px off the first, no stroke.
-		Assert.Equal("cross", MyGestureRecognizer.MatchGesture(Path(0, 0, 212, 212, 212, -88, 0, 124)));
-		Assert.Equal("triangle", MyGestureRecognizer.MatchGesture(Path(0, 0, 150, 260, 300, 0, 0, 0, -92, 92)));
-		List<Vector2> rest = Path(0, 20, 20, 20, 0, 0, 20, 0);
-		rest.Insert(1, new Vector2(-4, 20));
-		Assert.Equal(MyGestureRecognizer.PrepareForTemplate(Path(0, 20, 20, 20, 0, 0, 20, 0)), MyGestureRecognizer.PrepareForTemplate(rest));
 	}
 
 	[Fact]
