@@ -56,7 +56,7 @@ public class Frog: BrainBehaviour
         foreach (Vector2 p in points)
         {
             Gizmos.color = Color.red;
-            Gizmos.DrawSphere((Vector3)transform.position + (Vector3)p, 4);
+            Gizmos.DrawSphere(transform.position + (Vector3)p, 4);
         }
     }
 }
@@ -122,7 +122,7 @@ public class Snake: BrainBehaviour
         foreach (Vector2 p in points)
         {
             Gizmos.color = Color.red;
-            Gizmos.DrawSphere((Vector3)transform.position + (Vector3)p, 4);
+            Gizmos.DrawSphere(transform.position + (Vector3)p, 4);
         }
     }
 }

@@ -352,7 +352,7 @@ public class GameUIAnimations : MonoBehaviour
                 "easetype",
                 iTween.EaseType.easeOutBack,
                 "y",
-                icon.transform.position.y + (float)offset * 20f + bounds.size.y
+                icon.transform.position.y + offset * 20f + bounds.size.y
             }));
 
         yield return new WaitForSeconds(1f);
@@ -397,7 +397,7 @@ public class GameUIAnimations : MonoBehaviour
         float origY = icon.transform.position.y;
         for (float t = 0f; t < 1f; t += Time.deltaTime * 3)
         {
-            offsetY = Mathf.Lerp(0f, 10 + (float)offset * bounds.size.y, t);
+            offsetY = Mathf.Lerp(0f, 10 + offset * bounds.size.y, t);
             alpha = Mathf.Lerp(0f, 1f, t);
             iconSprite.colorAlpha = alpha;
             Vector3 pos = icon.transform.position;

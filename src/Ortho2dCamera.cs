@@ -42,7 +42,7 @@ public class Ortho2dCamera : MonoBehaviour
 
 		if(nS > 400) nS = 400;
 		
- 		if((float)Screen.width/(float)Screen.height < 1.3233334f)
+ 		if((float)Screen.width/Screen.height < 1.3233334f)
 		{
 			float width = Screen.width/4f*3;
 			nS = Screen.height*400f/width;

@@ -45,11 +45,11 @@ public class PopupMesh : MonoBehaviour {
 		int height = renderer.material.mainTexture.height;
 
 		// For a 96x96 texture with sx 200 and sy 100, the border is 32 and the mesh is 264 by 164.
-		meshWidth = (float)sx + (2.0f * width / 3.0f);
-		meshHeight = (float) sy + (2.0f * height / 3.0f);
+		meshWidth = sx + (2.0f * width / 3.0f);
+		meshHeight = sy + (2.0f * height / 3.0f);
 
-		meshBorderWidth = (float) width / 3.0f;
-		meshBorderHeight = (float) height / 3.0f;
+		meshBorderWidth = width / 3.0f;
+		meshBorderHeight = height / 3.0f;
 		
 		float xOffset = 0;
 		float yOffset = 0; 
@@ -62,23 +62,23 @@ public class PopupMesh : MonoBehaviour {
 			for (int yPos = 0; yPos < 3; yPos++)
 			{
 
-				xOffset = (float) width / 3.0f;
-				yOffset = (float) height / 3.0f;
+				xOffset = width / 3.0f;
+				yOffset = height / 3.0f;
 				if(yPos == 1){
 					if(xPos == 1){
-						xOffset = (float) sx;
-						yOffset = (float) sy;
+						xOffset = sx;
+						yOffset = sy;
 					}
 					else{
-						xOffset = (float) width / 3.0f;
-						yOffset = (float) sy;
+						xOffset = width / 3.0f;
+						yOffset = sy;
 					}	
 				} 
 				// The middle column is sx wide in every row, and the middle row is sy tall in
 				// every column.
 				if(xPos == 1 && yPos != 1){
-					xOffset = (float) sx;
-					yOffset = (float) height / 3.0f;
+					xOffset = sx;
+					yOffset = height / 3.0f;
 				}
 
 				Vertices[i] = new Vector3(x, y, 0);
@@ -86,8 +86,8 @@ public class PopupMesh : MonoBehaviour {
 	            Vertices[i + 2] = new Vector3(x + xOffset, y, 0);
 	            Vertices[i + 3] = new Vector3(x, y + yOffset, 0);
 	 
-				float xP = ((float)xPos) / 3.0f;
-				float yP = ((float)yPos) / 3.0f;
+				float xP = xPos / 3.0f;
+				float yP = yPos / 3.0f;
 
 				UV[i] = new Vector2(xP, yP);
 				// Each quad samples one third of the texture in each direction, whatever its

@@ -38,7 +38,7 @@ public class ResolutionController : MonoBehaviour {
             Debug.Log(res.width.ToString() + "x" + res.height.ToString());
         }
 
-        currentRatio = (float)Screen.currentResolution.width / (float)Screen.currentResolution.height;
+        currentRatio = (float)Screen.currentResolution.width / Screen.currentResolution.height;
 
 
 		// if not saved, treat as fullscreen

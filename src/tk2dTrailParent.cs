@@ -30,7 +30,7 @@ public class tk2dTrailParent : MonoBehaviour {
         
         int count = 0;
         foreach (Transform t in transform) {
-            t.GetComponent<tk2dSprite>().colorAlpha = (((float)count/(float)length))/3.0f;
+            t.GetComponent<tk2dSprite>().colorAlpha = ((float)count/length)/3.0f;
             count++;
         }
         
