@@ -14,10 +14,10 @@ public class ClickToContinue: MonoBehaviour
             Bounds bounds = Boundaries.GetRenderBounds(go);
             Vector3 apos = new Vector3(bounds.center.x, bounds.center.y + bounds.size.y / 4f, -90f);
 
-            GameObject tutorialArrow = ((GameObject)Instantiate(Resources.Load("Tutorials/TutorialArrow_3"), apos, Quaternion.identity));
+            GameObject tutorialArrow = (GameObject)Instantiate(Resources.Load("Tutorials/TutorialArrow_3"), apos, Quaternion.identity);
             tutorialArrow.transform.parent = transform;
             bounds = Boundaries.GetBounds(tutorialArrow);
-            tutorialArrow.transform.position += Vector3.up * (30);
+            tutorialArrow.transform.position += Vector3.up * 30;
         }
 	}
 

@@ -80,7 +80,7 @@ public class DialogPlayer : MonoBehaviour
           string[] arguments = line.Split(':');
 
           //DIALOGO: Espera a que se dispare un evento
-          if (arguments[0].ToString().Substring(0, 3) == "ev_")
+          if (arguments[0].Substring(0, 3) == "ev_")
           {
             isPrevousMessage = false;
 
@@ -90,7 +90,7 @@ public class DialogPlayer : MonoBehaviour
             DialogListener dialogListener = step.AddComponent<DialogListener>();
             dialogListener.player = this;
             dialogListener.target = arguments[1];
-            dialogListener.eventName = arguments[0].ToString().Substring(3);
+            dialogListener.eventName = arguments[0].Substring(3);
             dialogListener.reversed = reversed;
             dialog = dialogListener;
           }
@@ -109,7 +109,7 @@ public class DialogPlayer : MonoBehaviour
             dialog = dialogWaiter;
           }
           //MENSAJE
-          else if (arguments[0].ToString().Substring(0, 4) == "msg_")
+          else if (arguments[0].Substring(0, 4) == "msg_")
           {
             GameObject step = new GameObject("dialog_step");
             step.transform.parent = this.transform;
@@ -120,7 +120,7 @@ public class DialogPlayer : MonoBehaviour
             string[] padding;
 
             //SELECT AN ARROW
-            if (arguments[1].ToString().IndexOf('@') > -1)
+            if (arguments[1].IndexOf('@') > -1)
             {
               padding                        = arguments[1].Split('@');
               if(padding.Length > 1)
@@ -142,7 +142,7 @@ public class DialogPlayer : MonoBehaviour
 
             isPrevousMessage = true;
           }
-          else if (arguments[0].ToString().Substring(0, 4) == "act_")
+          else if (arguments[0].Substring(0, 4) == "act_")
           {
             isPrevousMessage = false;
 
@@ -154,7 +154,7 @@ public class DialogPlayer : MonoBehaviour
 
             string[] padding;
 
-            if (arguments[1].ToString().IndexOf('@') > -1)
+            if (arguments[1].IndexOf('@') > -1)
             {
               padding = arguments[1].Split('@');
               if (padding.Length > 1)
@@ -173,7 +173,7 @@ public class DialogPlayer : MonoBehaviour
             dialog = dialogMessage;
           }
           //TUTORIAL: EXPLICA LOS OBJETOS PULSANDO EN ELLOS
-          else if (arguments[0].ToString().Substring(0, 5) == "click")
+          else if (arguments[0].Substring(0, 5) == "click")
           {
             isPrevousMessage = false;
 
@@ -186,7 +186,7 @@ public class DialogPlayer : MonoBehaviour
             dialog = dialogClick;
           }
           //EL juego no se termina aunque haya exito y los objetivos se hayan cumpliso
-          else if (arguments[0].ToString() == "lockfinish")
+          else if (arguments[0] == "lockfinish")
           {
             isPrevousMessage = false;
 
@@ -197,7 +197,7 @@ public class DialogPlayer : MonoBehaviour
             LoadNextStep();
           }
           //FINALIZA EL MENSAJE, SI ESTA ACTIVADO EL FLAG "COMPLETE" MUESTRA EL RESULTADO
-          else if (arguments[0].ToString() == "finish")
+          else if (arguments[0] == "finish")
           {
             isPrevousMessage = false;
 
@@ -209,11 +209,11 @@ public class DialogPlayer : MonoBehaviour
               GoalContainer.instance.lockfinish = false;
             }
           }
-          else if (arguments[0].ToString() == "if_exists")
+          else if (arguments[0] == "if_exists")
           {
             isPrevousMessage = false;
 
-            GameObject target = GameObject.Find(arguments[1].ToString());
+            GameObject target = GameObject.Find(arguments[1]);
             if (target)
             {
               LoadNextStep();
@@ -237,7 +237,7 @@ public class DialogPlayer : MonoBehaviour
               LoadNextStep();
             }
           }
-          else if (arguments[0].ToString() == "endif")
+          else if (arguments[0] == "endif")
           {
             isPrevousMessage = false;
             LoadNextStep();

@@ -66,7 +66,7 @@ public class GameUIAnimations : MonoBehaviour
             Vector2 point = pnts.points[i];
             if (visible)
             {
-                GameObject marker = (GameObject)Instantiate((Resources.Load("UI/Game/pathMarker") as GameObject), point, Quaternion.identity);
+                GameObject marker = (GameObject)Instantiate(Resources.Load("UI/Game/pathMarker") as GameObject, point, Quaternion.identity);
                 tk2dSprite sprite = marker.GetComponent<tk2dSprite>();
                 if (i % 2 > 0)
                 {
@@ -135,11 +135,11 @@ public class GameUIAnimations : MonoBehaviour
             Bounds bounds = Boundaries.GetRenderBounds(go);
             Vector3 apos = new Vector3(bounds.center.x, bounds.center.y + bounds.size.y / 4f, -90f);
 
-            GameObject goal2 = ((GameObject)Instantiate(Resources.Load("Tutorials/TutorialArrow_2"), apos, Quaternion.identity));
+            GameObject goal2 = (GameObject)Instantiate(Resources.Load("Tutorials/TutorialArrow_2"), apos, Quaternion.identity);
             this.arrowInstance = goal2;
             goal2.transform.parent = transform;
             bounds = Boundaries.GetBounds(goal2);
-            goal2.transform.position += Vector3.up * (30);
+            goal2.transform.position += Vector3.up * 30;
             goal2.GetComponentInChildren<tk2dSprite>().FadeFromTo(0f, 1f, 0.5f);
             yield return new WaitForSeconds(2f);
             if (goal2 != null)
@@ -417,7 +417,7 @@ public class GameUIAnimations : MonoBehaviour
 
     private IEnumerator _StarTrack(Vector3 f, Vector3 t)
     {
-        GameObject emitter = ((GameObject)Instantiate(Resources.Load("Effects/StarTrack"), f, Quaternion.identity));
+        GameObject emitter = (GameObject)Instantiate(Resources.Load("Effects/StarTrack"), f, Quaternion.identity);
         Vector3 pos = f;
         pos.z = -50f;
         emitter.transform.position = pos;

@@ -47,7 +47,7 @@ public class GoalLoader : MonoBehaviour
 			
 			foreach (var gn in gameObjectNames) {
 				string s = gn.Trim ();
-				if (!(string.IsNullOrEmpty (s))) {
+				if (!string.IsNullOrEmpty (s)) {
 					var go = Find (s);
 					if (go != null) {
 						result.Add (go);
@@ -98,7 +98,7 @@ public class GoalLoader : MonoBehaviour
 				GameObject gameObject = null;
 				
 				if (type == "complete") {
-					gameObject = (GameObject.Instantiate (Resources.Load ("Goals/GoalComplete")) as GameObject);
+					gameObject = GameObject.Instantiate (Resources.Load ("Goals/GoalComplete")) as GameObject;
 				} else {
 					gameObject = GameObject.Instantiate (Resources.Load ("Goals/GoalResource")) as GameObject;
 				}
@@ -130,17 +130,17 @@ public class GoalLoader : MonoBehaviour
 						}
 					}
 					
-					((goal as GoalComplete)).goalCompleters = comps.ToArray ();
+					(goal as GoalComplete).goalCompleters = comps.ToArray ();
 				} else {
 					ResourceManager.Types rsTypeResult = (ResourceManager.Types)System.Enum.Parse (typeof(ResourceManager.Types), rsType);
 					
-					((goal as GoalResource)).type = rsTypeResult;
-					((goal as GoalResource)).count = int.Parse (count);
+					(goal as GoalResource).type = rsTypeResult;
+					(goal as GoalResource).count = int.Parse (count);
 					
 					if (showCount == "true") {
-						((goal as GoalResource)).showCount = true;
+						(goal as GoalResource).showCount = true;
 					} else {
-						((goal as GoalResource)).showCount = false;
+						(goal as GoalResource).showCount = false;
 					}
 				}
 			}

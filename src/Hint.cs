@@ -413,7 +413,7 @@ public class Hint : MonoBehaviour {
                     icon = icon.ToLower();
 
                     HintHelper.AddRight(block, CreateHeaderBlock("ui.hint.building.give"));
-                    HintHelper.AddRight(block, CreateIconBlock(icon, count.ToString().ToString() + "/" + level.ToString() ) );
+                    HintHelper.AddRight(block, CreateIconBlock(icon, count.ToString() + "/" + level.ToString() ) );
 
                     popupHint.AddBlock(block);
 
@@ -426,7 +426,7 @@ public class Hint : MonoBehaviour {
                     icon = icon.ToLower();
 
                     HintHelper.AddRight(block, CreateHeaderBlock("ui.hint.building.give"));
-                    HintHelper.AddRight(block, CreateIconBlock(icon, count.ToString().ToString() + "/" + level.ToString()));
+                    HintHelper.AddRight(block, CreateIconBlock(icon, count.ToString() + "/" + level.ToString()));
 
                     popupHint.AddBlock(block);
 
@@ -434,7 +434,7 @@ public class Hint : MonoBehaviour {
                     block.transform.parent = popup.transform;
 
                     HintHelper.AddRight(block, CreateHeaderBlock("ui.hint.building.cangive"));
-                    HintHelper.AddRight(block, CreateIconBlock(icon, count.ToString().ToString() + "/" + (level + 1).ToString()));
+                    HintHelper.AddRight(block, CreateIconBlock(icon, count.ToString() + "/" + (level + 1).ToString()));
 
                     popupHint.AddBlock(block);
                 }

@@ -167,8 +167,7 @@ public class PathManager : MonoBehaviour
 
 	public PathCollection FindPath(WayPoint start, WayPoint end)
 	{
-		PathCollection pc = FindPathDeikstra(start, end);
-		return pc;
+		return FindPathDeikstra(start, end);
 	}
 
 	public PathCollection FindPath(GameObject start, GameObject end)
@@ -258,7 +257,7 @@ public class PathManager : MonoBehaviour
 			wp.label = label;
 			if (wp.CanPass())
 			{
-				if ((wp.GetGameObjects().Count == 0 || start))
+				if (wp.GetGameObjects().Count == 0 || start)
 				{
 					foreach (WayPoint node in wp._wayPoints)
 					{
@@ -271,12 +270,12 @@ public class PathManager : MonoBehaviour
 
 	void RecursiveCreateLabelsExCont(WayPoint wp, int label, bool start)
 	{
-		if ((wp.label == label || wp.label == -1 || wp.label > label))
+		if (wp.label == label || wp.label == -1 || wp.label > label)
 		{
 			wp.label = label;
 			if (wp.CanPass())
 			{
-				if ((wp.GetGameObjects().Count == 0 || start))
+				if (wp.GetGameObjects().Count == 0 || start)
 				{
 					foreach (WayPoint node in wp._wayPoints)
 					{

@@ -410,8 +410,7 @@ public class TaskManager : MonoBehaviour {
 				Resource res = go.GetComponent<Resource>();
 				if (res != null)
 				{
-					bool hasResource = ResourceManager.GetInstance().HasResources(res.resourceUses);
-					return hasResource;
+					return ResourceManager.GetInstance().HasResources(res.resourceUses);
                 }
 				else
 				{

@@ -14,10 +14,7 @@ public class Transformer : UnitContainer {
 		
 		yield return null; // to prevent earlier checks
 		
-		// marker - current unit
-		GameObject unit = freeUnit;
-		
-		var clip = GetUnitSlot(unit);
+		var clip = GetUnitSlot(freeUnit);
 		
 		clip.state = ClipSlot.STATE.waiting;
 		
@@ -32,7 +29,7 @@ public class Transformer : UnitContainer {
 		task.taskMarker = Resources.Load("UI/Game/TaskMarkerDel") as GameObject;
 		TaskManager.GetInstance().AddTask(task);
 		
-		freeHash.Add(tunit, unit);
+		freeHash.Add(tunit, freeUnit);
 		
 	}
 	
@@ -52,11 +49,9 @@ public class Transformer : UnitContainer {
 	// free unit to initial state (hide)
 	private void PostFreeUnit(GameObject unit) {
 
-		GameObject funit = unit;
+		GameObject bunit = freeHash[unit] as GameObject;
 
-		GameObject bunit = freeHash[funit] as GameObject;
-
-		freeHash.Remove(funit);
+		freeHash.Remove(unit);
 	
 		var clip = GetUnitSlot(bunit);
 	
@@ -65,11 +60,11 @@ public class Transformer : UnitContainer {
 		unitPool.Remove(bunit);
 	
 		// get from another pool
-		TaskManager.GetInstance().UnregisterUnit(funit.GetComponent<AIBehaviour>());
+		TaskManager.GetInstance().UnregisterUnit(unit.GetComponent<AIBehaviour>());
 		
-		funit.GetComponent<AIBehaviour>().FreePlace();
+		unit.GetComponent<AIBehaviour>().FreePlace();
 		
-		Destroy(funit);
+		Destroy(unit);
 		
 		// add here
 		GetComponent<MasterObject>().RemoveUnit(bunit);
