@@ -171,26 +171,26 @@ public class DataStorage : MonoBehaviour
 			return res > 0;
 	}
 
-	public void SetString(string key, string def)
+	public void SetString(string key, string value)
 	{
-		RawSet(currentProfile + "_" + key, def);
+		RawSet(currentProfile + "_" + key, value);
 		UpdateListeners();
 	}
-	public void SetInt(string key, int def)
+	public void SetInt(string key, int value)
 	{
-		RawSet(currentProfile + "_" + key, def);
+		RawSet(currentProfile + "_" + key, value);
 		UpdateListeners();
 	}
-	public void SetFloat(string key, float def)
+	public void SetFloat(string key, float value)
 	{
-		RawSet(currentProfile + "_" + key, def);
+		RawSet(currentProfile + "_" + key, value);
 		UpdateListeners();
 	}
 
-	public void SetBool(string key, bool def)
+	public void SetBool(string key, bool value)
 	{
 		int boolVal = 0;
-		if (def)
+		if (value)
 			boolVal = 1;
 		SetInt(key, boolVal);
 		UpdateListeners();

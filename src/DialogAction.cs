@@ -83,11 +83,11 @@ public class DialogAction : BaseDialog
 				// The arrow sits at the top centre of the target's bounds and then rises 30 more.
 				// For example, centre y 50 and height 40 give y 70, then 100.
 				Vector3 pos = new Vector3(b.center.x, b.center.y + b.size.y / 2, -90);
-				GameObject arrowPrefab = Instantiate(Resources.Load("Tutorials/TutorialArrow_2"), pos, Quaternion.identity) as GameObject;
-				arrowPrefab.transform.parent = transform;
+				GameObject arrow = Instantiate(Resources.Load("Tutorials/TutorialArrow_2"), pos, Quaternion.identity) as GameObject;
+				arrow.transform.parent = transform;
 
-				b = Boundaries.GetBounds(arrowPrefab);
-				arrowPrefab.transform.position += Vector3.up * 30;
+				b = Boundaries.GetBounds(arrow);
+				arrow.transform.position += Vector3.up * 30;
 
 				// The target must already carry an EventDispatcher; none is added here.
 				targetGameObject.GetComponent<EventDispatcher>().AddEventListener(gameObject);

@@ -117,25 +117,25 @@ public class DialogPlayer : MonoBehaviour
             DialogMessage dialogMessage       = step.AddComponent<DialogMessage>();
             dialogMessage.player              = this;
 
-            string[] padding;
+            string[] messageParts;
 
             //SELECT AN ARROW
             if (arguments[1].IndexOf('@') > -1)
             {
-              padding                        = arguments[1].Split('@');
-              if(padding.Length > 1)
-                dialogMessage.arrowData      = padding[1];
+              messageParts                   = arguments[1].Split('@');
+              if(messageParts.Length > 1)
+                dialogMessage.arrowData      = messageParts[1];
             }
             //SELECT A TARGET CHARACTER TO SHOW AN ARROW ON  TOP
             else
             {
-              padding                        = arguments[1].Split('#');
-              if (padding.Length > 1)
-                dialogMessage.target         = padding[1];
+              messageParts                   = arguments[1].Split('#');
+              if (messageParts.Length > 1)
+                dialogMessage.target         = messageParts[1];
             }
 
             dialogMessage.isPreviousMessage  = isPrevousMessage;
-            dialogMessage.text               = padding[0];
+            dialogMessage.text               = messageParts[0];
             dialogMessage.person             = arguments[0].Substring(4);
             dialogMessage.reversed           = reversed;
             dialog                           = dialogMessage;
@@ -149,28 +149,28 @@ public class DialogPlayer : MonoBehaviour
             GameObject step = new GameObject("dialog_step");
             step.transform.parent = this.transform;
 
-            DialogAction dialogMessage = step.AddComponent<DialogAction>();
-            dialogMessage.player = this;
+            DialogAction dialogAction = step.AddComponent<DialogAction>();
+            dialogAction.player = this;
 
-            string[] padding;
+            string[] messageParts;
 
             if (arguments[1].IndexOf('@') > -1)
             {
-              padding = arguments[1].Split('@');
-              if (padding.Length > 1)
-                dialogMessage.arrowData = padding[1];
+              messageParts = arguments[1].Split('@');
+              if (messageParts.Length > 1)
+                dialogAction.arrowData = messageParts[1];
             }
             else
             {
-              padding = arguments[1].Split('#');
-              if (padding.Length > 1)
-                dialogMessage.target = padding[1];
+              messageParts = arguments[1].Split('#');
+              if (messageParts.Length > 1)
+                dialogAction.target = messageParts[1];
             }
 
-            dialogMessage.text = padding[0];
-            dialogMessage.person = arguments[0].Substring(4);
-            dialogMessage.reversed = reversed;
-            dialog = dialogMessage;
+            dialogAction.text = messageParts[0];
+            dialogAction.person = arguments[0].Substring(4);
+            dialogAction.reversed = reversed;
+            dialog = dialogAction;
           }
           //TUTORIAL: EXPLICA LOS OBJETOS PULSANDO EN ELLOS
           else if (arguments[0].Substring(0, 5) == "click")

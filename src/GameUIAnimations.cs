@@ -101,17 +101,17 @@ public class GameUIAnimations : MonoBehaviour
         yield return new WaitForSeconds(1f);
         markers.Reverse();
 
-        foreach (GameObject marker2 in markers)
+        foreach (GameObject marker in markers)
         {
-            marker2.GetComponent<tk2dBaseSprite>().FadeFromTo(1f, 0f, timetofade);
+            marker.GetComponent<tk2dBaseSprite>().FadeFromTo(1f, 0f, timetofade);
             yield return new WaitForSeconds(timetonext);
         }
 
         yield return new WaitForSeconds(1f);
         
-        foreach (GameObject marker3 in markers)
+        foreach (GameObject marker in markers)
         {
-            Destroy(marker3);
+            Destroy(marker);
         }
 
         markers.Clear();
@@ -135,21 +135,21 @@ public class GameUIAnimations : MonoBehaviour
             Bounds bounds = Boundaries.GetRenderBounds(go);
             Vector3 apos = new Vector3(bounds.center.x, bounds.center.y + bounds.size.y / 4f, -90f);
 
-            GameObject goal2 = (GameObject)Instantiate(Resources.Load("Tutorials/TutorialArrow_2"), apos, Quaternion.identity);
-            this.arrowInstance = goal2;
-            goal2.transform.parent = transform;
-            bounds = Boundaries.GetBounds(goal2);
-            goal2.transform.position += Vector3.up * 30;
-            goal2.GetComponentInChildren<tk2dSprite>().FadeFromTo(0f, 1f, 0.5f);
+            GameObject arrow = (GameObject)Instantiate(Resources.Load("Tutorials/TutorialArrow_2"), apos, Quaternion.identity);
+            this.arrowInstance = arrow;
+            arrow.transform.parent = transform;
+            bounds = Boundaries.GetBounds(arrow);
+            arrow.transform.position += Vector3.up * 30;
+            arrow.GetComponentInChildren<tk2dSprite>().FadeFromTo(0f, 1f, 0.5f);
             yield return new WaitForSeconds(2f);
-            if (goal2 != null)
+            if (arrow != null)
             {
-                goal2.GetComponentInChildren<tk2dSprite>().FadeFromTo(1f, 0f, 0.5f);
+                arrow.GetComponentInChildren<tk2dSprite>().FadeFromTo(1f, 0f, 0.5f);
             }
             yield return new WaitForSeconds(1f);
-            if (goal2 != null)
+            if (arrow != null)
             {
-                Destroy(goal2);
+                Destroy(arrow);
             }
         }
     }

@@ -109,11 +109,11 @@ public class GestureListener : MonoBehaviour {
 	/// <param name="gesture">Gesture.</param>
 	private void SendGestureEvent(string gesture)
 	{
-		GestureEventListener[] ees = FindObjectsOfType(typeof(GestureEventListener)) as GestureEventListener[];
+		GestureEventListener[] listeners = FindObjectsOfType(typeof(GestureEventListener)) as GestureEventListener[];
 		
-		foreach (GestureEventListener ee in ees) 
+		foreach (GestureEventListener listener in listeners) 
 		{
-			ee.gameObject.SendMessage("OnGesture",gesture,SendMessageOptions.DontRequireReceiver);
+			listener.gameObject.SendMessage("OnGesture",gesture,SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -95,23 +95,23 @@ public class GoalLoader : MonoBehaviour
 				}
 
 				
-				GameObject gameObject = null;
+				GameObject goalObject = null;
 				
 				if (type == "complete") {
-					gameObject = GameObject.Instantiate (Resources.Load ("Goals/GoalComplete")) as GameObject;
+					goalObject = GameObject.Instantiate (Resources.Load ("Goals/GoalComplete")) as GameObject;
 				} else {
-					gameObject = GameObject.Instantiate (Resources.Load ("Goals/GoalResource")) as GameObject;
+					goalObject = GameObject.Instantiate (Resources.Load ("Goals/GoalResource")) as GameObject;
 				}
 				
-				gameObject.transform.parent = transform;
+				goalObject.transform.parent = transform;
 				
 				if (inactive == "true") {
-					gameObject.SetActiveRecursively (false);
+					goalObject.SetActiveRecursively (false);
 				}
 				
-				gameObject.name = item;
+				goalObject.name = item;
 
-				BaseGoal goal = gameObject.GetComponent<BaseGoal> ();
+				BaseGoal goal = goalObject.GetComponent<BaseGoal> ();
 				
 				goal.Description = Localization._ (header);
 				goal.Links = GetGameObjectList (links).ToArray ();

@@ -34,19 +34,19 @@ public class Goal_Bird : GoalComposite
 
     private Vector2 GetRandomPosition()
     {
-        int rad = Random.Range(0, 4);
+        int side = Random.Range(0, 4);
         
-        if (rad == 0)
+        if (side == 0)
         {
             return new Vector2(Random.Range(-halfScreenWidth, halfScreenWidth), -halfScreenHeight * 1.8f);
         }
 
-        if (rad == 1)
+        if (side == 1)
         {
             return new Vector2(Random.Range(-halfScreenWidth, halfScreenWidth), halfScreenHeight * 1.8f);
         }
 
-        if (rad == 2)
+        if (side == 2)
         {
             return new Vector2(-halfScreenWidth * 1.5f, Random.Range(-halfScreenHeight, halfScreenHeight));
         }

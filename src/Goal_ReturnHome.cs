@@ -13,21 +13,21 @@ public class Goal_ReturnHome : GoalComposite<AIBehaviour> {
 		this.forceHome = forceHome;
 	}
 	
-	public GameObject FindNearStorage(WayPoint f) {
+	public GameObject FindNearStorage(WayPoint from) {
 		Storage[] storages = GameObject.FindObjectsOfType(typeof(Storage)) as Storage[];
 		float distance = float.MaxValue;
-		Storage index = null;
+		Storage nearest = null;
 		foreach(Storage s in storages) {
-			PathCollection pc = PathManager.GetInstance().FindPath(f, s.gameObject);
+			PathCollection pc = PathManager.GetInstance().FindPath(from, s.gameObject);
 			if(pc.GetLengthInMeters() < distance && !pc.HasBarrier()) {
 				distance = pc.GetLengthInMeters();
-				index = s;
+				nearest = s;
 			}	
 		}
-		if(index == null) {
+		if(nearest == null) {
 			return Bot.GetLiving();	
 		}
-		return index.gameObject;
+		return nearest.gameObject;
 	}
 	
 	public override void Activate() {
@@ -78,7 +78,7 @@ public class Goal_ReturnHome : GoalComposite<AIBehaviour> {
 				});
 				
 			}else if(Bot.HaveResources()) {
-				PathCollection path2 = PathManager.GetInstance().FindPath(storageObject, livingObject);
+				PathCollection pathFromStorage = PathManager.GetInstance().FindPath(storageObject, livingObject);
 				Bot.forceHaveResource = true;
 				AddSubgoals(new Goal[]{
 					new Goal_Unload(Owner),
@@ -89,7 +89,7 @@ public class Goal_ReturnHome : GoalComposite<AIBehaviour> {
 					new Goal_ChangeState(Owner, AIBehaviour.States.STATE_FREE),
 					new Goal_Idle(Owner, 8),
 					new Goal_FreePlace(Owner),
-					new Goal_FollowPath(Owner, path2),
+					new Goal_FollowPath(Owner, pathFromStorage),
 					new Goal_TakePlace(Owner, livingObject),
 					new Goal_Idle(Owner)
 				});

@@ -100,13 +100,13 @@ public class Hint : MonoBehaviour {
         showDelay = 0f;
         HidePopupInstantly();
 
-        Bounds kek = Boundaries.GetRenderBounds(gameObject);
+        Bounds bounds = Boundaries.GetRenderBounds(gameObject);
 
-        if (kek.size.y == 0) {
-            kek.center = transform.position;
+        if (bounds.size.y == 0) {
+            bounds.center = transform.position;
         }
 
-        Vector3 spawnPosition = new Vector3(transform.position.x, kek.center.y + kek.size.y / 2f, -1000f);
+        Vector3 spawnPosition = new Vector3(transform.position.x, bounds.center.y + bounds.size.y / 2f, -1000f);
         bool useProgressOffset = gameObject.GetComponent<MasterObject>() != null ? gameObject.GetComponent<MasterObject>().useProgressOffset : false;
 
         popup = Instantiate(Resources.Load("UI/Game/Popup/PopupHint"), spawnPosition, Quaternion.identity) as GameObject;
@@ -133,13 +133,13 @@ public class Hint : MonoBehaviour {
         Vector3 screenPos2 = Camera.main.WorldToScreenPoint(popup.transform.position + Vector3.up * popup.GetComponent<PopupHint>().meshHeight + Vector3.right * popup.GetComponent<PopupHint>().meshWidth / 2);
         if ( screenPos.y > Screen.height - 100 ) {
 
-            Bounds kek = Boundaries.GetRenderBounds(gameObject);
+            Bounds bounds = Boundaries.GetRenderBounds(gameObject);
 
-            if (kek.size.x == 0) {
-                kek.center = transform.position;
+            if (bounds.size.x == 0) {
+                bounds.center = transform.position;
             }
 
-            Vector3 spawnPosition = new Vector3(transform.position.x, kek.center.y - (kek.size.y / 2f) - popup.GetComponent<PopupHint>().meshHeight, -1000f);
+            Vector3 spawnPosition = new Vector3(transform.position.x, bounds.center.y - (bounds.size.y / 2f) - popup.GetComponent<PopupHint>().meshHeight, -1000f);
 
             popup.transform.position = spawnPosition;
         }

@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class HintHelper : MonoBehaviour {
     public static void AddRight( GameObject container, GameObject block ) {
-        Bounds containerMesh = Boundaries.GetBounds(container);
-        Bounds blockMesh = Boundaries.GetBounds( block );
+        Bounds containerBounds = Boundaries.GetBounds(container);
+        Bounds blockBounds = Boundaries.GetBounds( block );
 
-        Vector2 offset = new Vector2( blockMesh.center.x - block.transform.position.x, blockMesh.center.y - block.transform.position.y );
+        Vector2 offset = new Vector2( blockBounds.center.x - block.transform.position.x, blockBounds.center.y - block.transform.position.y );
 
-        block.transform.position = new Vector3( containerMesh.max.x + blockMesh.size.x / 2f - offset.x + 10f, -offset.y, block.transform.position.z );
+        block.transform.position = new Vector3( containerBounds.max.x + blockBounds.size.x / 2f - offset.x + 10f, -offset.y, block.transform.position.z );
         block.transform.parent = container.transform;
     }
 }

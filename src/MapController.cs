@@ -110,14 +110,14 @@ public class MapController : MonoBehaviour
         currentlySelected = maxClickedIndex;
     }
 
-    private bool IsPathDrawed(Vector3 f)
+    private bool IsPathDrawed(Vector3 from)
     {
-        return DataStorage.GetInstance().GetBool("path_drawed_from_" + f.ToString(), false);
+        return DataStorage.GetInstance().GetBool("path_drawed_from_" + from.ToString(), false);
     }
 
-    private void SetPathDrawed(Vector3 f)
+    private void SetPathDrawed(Vector3 from)
     {
-        DataStorage.GetInstance().SetBool("path_drawed_from_" + f.ToString(), true);
+        DataStorage.GetInstance().SetBool("path_drawed_from_" + from.ToString(), true);
     }
 
     private void LoadCurrentLevel()
@@ -130,18 +130,18 @@ public class MapController : MonoBehaviour
             Preloader.GetInstance().LoadLevel(level);
     }
 
-    private void DrawRoad(Vector3 f, Vector3 to)
+    private void DrawRoad(Vector3 from, Vector3 to)
     {
-        DrawRoad(f, to, false);
+        DrawRoad(from, to, false);
     }
 
-    private void DrawRoad(Vector3 f, Vector3 to, bool fade)
+    private void DrawRoad(Vector3 from, Vector3 to, bool fade)
     {
         List<Vector2> drawPoints = new List<Vector2>();
 
         float distanceFromStart = 0;
         float delta = 15f;
-        float distance = (to - f).magnitude;
+        float distance = (to - from).magnitude;
 
         float angle = 0;
         while (distanceFromStart < distance)
@@ -150,7 +150,7 @@ public class MapController : MonoBehaviour
 
             if (distanceFromStart < distance)
             {
-                drawPoints.Add(Vector2.MoveTowards(f, to, distanceFromStart));
+                drawPoints.Add(Vector2.MoveTowards(from, to, distanceFromStart));
             }
         }        
         

@@ -12,7 +12,7 @@ public class OctopusLevel_5 : MonoBehaviour {
         GetComponent<tk2dAnimatedSprite>().animationCompleteDelegate = OnAnimationComplete;
     }
 
-    void OnAnimationComplete(tk2dAnimatedSprite sprite, int spriteId)
+    void OnAnimationComplete(tk2dAnimatedSprite sprite, int clipId)
     {
         PathManager.GetInstance().FindGameObjectWayPoint(gameObject).DetachGameObject(gameObject);
         PathManager.GetInstance().UpdateEvent();

@@ -19,8 +19,8 @@ public class PanelShow : MonoBehaviour
     
     position.x = -center.x;
     
-    Vector3 screenCenter = Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));
-    position.y = screenCenter.y - center.y - bounds.size.y / 2;
+    Vector3 screenTop = Camera.main.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));
+    position.y = screenTop.y - center.y - bounds.size.y / 2;
     
     position.z = -4000;
     

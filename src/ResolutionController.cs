@@ -106,7 +106,7 @@ public class ResolutionController : MonoBehaviour {
 	int GetMaxHeight() {
 		var area = WorkArea.GetWorkAreaRect();
 				
-		int taskBarHeight = area.Bottom - area.Top, workSpaceHeight = area.Right - area.Left;
+		int workAreaHeight = area.Bottom - area.Top, workAreaWidth = area.Right - area.Left;
 
 		const int SM_CYCAPTION = 4;
 				
@@ -114,12 +114,12 @@ public class ResolutionController : MonoBehaviour {
 				
 		var m = NonClientMetrics.GetMetrics();
 
-        workSpaceHeight -= m.iBorderWidth*2;
+        workAreaWidth -= m.iBorderWidth*2;
 
-		taskBarHeight -= iCaptionHeight;
-		taskBarHeight -= m.iBorderWidth*2;
+		workAreaHeight -= iCaptionHeight;
+		workAreaHeight -= m.iBorderWidth*2;
 			
-		return taskBarHeight;
+		return workAreaHeight;
 	}
 	
 

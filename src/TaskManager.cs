@@ -299,9 +299,9 @@ public class TaskManager : MonoBehaviour {
 	/// target's resourceUses, at least 1. For example, 2 of one unit type plus 5 of a material
 	/// gives 2, and no unit entries gives 1.
 	/// </summary>
-	private int GetUnitCount(GameObject task)
+	private int GetUnitCount(GameObject target)
 	{
-		Resource res = task.GetComponent<Resource>();
+		Resource res = target.GetComponent<Resource>();
 		if (res != null)
 		{
 			int unitCount = 0;

@@ -140,13 +140,13 @@ public class WayPoint : MonoBehaviour
 	public void Clean()
 	{
 		//cleanup
-		List<GameObject> go = new List<GameObject>();
+		List<GameObject> kept = new List<GameObject>();
 		foreach (GameObject g in _gameObjects)
 		{
 			if (g != null)
-				go.Add(g);
+				kept.Add(g);
 		}
-		_gameObjects = go;
+		_gameObjects = kept;
 	}
 
 	public bool CanPass()

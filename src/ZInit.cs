@@ -8,8 +8,8 @@ public class ZInit : MonoBehaviour
 {
 	void Start()
 	{
-		tk2dBaseSprite[] roomlist = FindObjectsOfType(typeof(tk2dBaseSprite)) as tk2dBaseSprite[];
-		foreach (tk2dBaseSprite item in roomlist)
+		tk2dBaseSprite[] sprites = FindObjectsOfType(typeof(tk2dBaseSprite)) as tk2dBaseSprite[];
+		foreach (tk2dBaseSprite item in sprites)
 		{
 			if (item.gameObject.tag != "Background" && item.GetComponent<ZUpdate>() == null)
 			{
@@ -23,10 +23,10 @@ public class ZInit : MonoBehaviour
 		Transform[] objects = game.GetComponentsInChildren<Transform>(true);
 		foreach (Transform item in objects)
 		{
-			tk2dBaseSprite tk2dSprite = item.GetComponent<tk2dBaseSprite>();
-			if (tk2dSprite != null && tk2dSprite.gameObject.tag != "Background" && tk2dSprite.GetComponent<ZUpdate>() == null)
+			tk2dBaseSprite sprite = item.GetComponent<tk2dBaseSprite>();
+			if (sprite != null && sprite.gameObject.tag != "Background" && sprite.GetComponent<ZUpdate>() == null)
 			{
-				tk2dSprite.gameObject.AddComponent<ZUpdate>();
+				sprite.gameObject.AddComponent<ZUpdate>();
 			}
 		}
 	}
